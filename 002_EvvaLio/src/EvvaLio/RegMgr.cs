@@ -7,7 +7,7 @@ namespace EvvaLio
 {
 	public static class RegMgr
 	{
-		public static string reg_root = "Unknown";
+		public static string reg_root = "unknown";
 
 		public static void SetRegRoot(string s)
 		{

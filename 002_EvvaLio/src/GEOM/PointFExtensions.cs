@@ -40,8 +40,8 @@ namespace GEOM {
 				return new PointF(other2.X, other2.Y);
 		}
 
-		public static Vector toPF(this Vector pf) {
-			return new Vector((float)pf.X, (float)pf.Y);
+		public static PointF toPF(this Vector pf) {
+			return new PointF((float)pf.X, (float)pf.Y);
 		}
 
 		public static PointF toPF(this Vector2 pf) {

@@ -2,23 +2,26 @@ using EvvaLio;
 namespace Melmeren
 {
   /// <summary>
-  /// Language stub: every Trans overload returns the same fixed text whatever the index or table
-  /// passed in.
+  /// Language tables: the program holds none, so Trans gives no translation (the empty string),
+  /// which callers take as "keep the German text".
   /// </summary>
   public static class BamSprache
   {
 
+    /// <summary>
+    /// The languages of Xlater.eLang, in its order, so a list index is a language number.
+    /// </summary>
     public static string[] AlleSprachenStr ()
     {
-      return new string[] { "Cupcake", "Cake", "Candy" };
+      return new string[] { "Deutsch", "Englisch", "Französisch", "Italienisch", "Niederländisch", "Spanisch", "Portugiesisch", "Unbekannt", "Russisch", "Türkisch" };
     }
     public static string Trans (int nr, string[] senye)
     {
-      return "hello";
+      return "";
     }
     public static string Trans (string p1, int nr, string [] senye)
     {
-      return "hello";
+      return "";
     }
   }
 

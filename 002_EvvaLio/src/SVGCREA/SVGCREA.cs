@@ -2,7 +2,6 @@ using EvvaLio;
 using System.Windows.Forms;
 using Svg;
 using System.Security.Policy;
-using static SVGCREA.SvgGraph;
 using Melmeren;
 
 namespace SVGCREA
@@ -12,7 +11,7 @@ namespace SVGCREA
     /// </summary>
     public enum eDimMode
     {
-        NormalMidTxt, NormalRiTxt, NormalLeTxt, Extent, TextOnly, eBar
+        NormalMidTxt, NormalRiTxt, NormalLeTxt, Extent, TextOnly, eBar, BladeAndMidRed, LeftPart
     }
 
     /// <summary>

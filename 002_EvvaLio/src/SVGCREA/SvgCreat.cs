@@ -502,7 +502,7 @@ namespace SVGCREA
         {
             Xform(ref pt);
 
-            pth.Start(pt.toV());
+            PathBuilder.Start(pth, pt.toV());
             return pth;
         }
 

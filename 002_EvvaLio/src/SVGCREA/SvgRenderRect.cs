@@ -102,8 +102,8 @@ namespace SVGCREA
       dummyG = Graphics.FromImage(dummyImg);
       dummyG.PageUnit = GraphicsUnit.Pixel;
 
-      strokeclr = new SvgColourServer(Color.Black);
-      fillclr = new SvgColourServer(Color.White);
+      strokeclr = new SvgColourServer(System.Drawing.Color.Black);
+      fillclr = new SvgColourServer(System.Drawing.Color.White);
       strokewidth = 0.02f;
       HScale = 1;
       VScale = 1;
@@ -371,7 +371,7 @@ namespace SVGCREA
       0x545454, 0x767676, 0x989898, 0xBBBBBB, 0xDDDDDD, 0xDDDDDD,
     };
       int indx = colors[clrindx];
-      return Color.FromArgb(indx >> 16, (indx >> 8) & 0xff, indx & 0xff);
+      return System.Drawing.Color.FromArgb(indx >> 16, (indx >> 8) & 0xff, indx & 0xff);
     }
     public void SetStrokeClr(int clrindx)
     {
@@ -1175,7 +1175,7 @@ namespace SVGCREA
         TextBox(txt);
       }
       txt.Stroke = SvgPaintServer.None;
-      txt.Fill = (SvgPaintServer)new SvgColourServer(Color.Black);
+      txt.Fill = (SvgPaintServer)new SvgColourServer(System.Drawing.Color.Black);
 
       if (AddToChilds)
         Children.Add(txt);
@@ -1286,7 +1286,7 @@ namespace SVGCREA
       {
         TextBox(txt);
       }
-      txt.Fill = (SvgPaintServer)new SvgColourServer(Color.Black);
+      txt.Fill = (SvgPaintServer)new SvgColourServer(System.Drawing.Color.Black);
 
       if (AddToChilds)
         Children.Add(txt);
@@ -1434,8 +1434,8 @@ namespace SVGCREA
       cir.CenterX = scr.X;
       cir.CenterY = scr.Y;
       cir.Radius = radius;
-      cir.Fill = new SvgColourServer(clr??Color.Black);
-      cir.Stroke = new SvgColourServer(Color.Black);
+      cir.Fill = new SvgColourServer(clr??System.Drawing.Color.Black);
+      cir.Stroke = new SvgColourServer(System.Drawing.Color.Black);
       cir.StrokeWidth = 0.001f;
       if (AddToChilds)
         Children.Add(cir);
