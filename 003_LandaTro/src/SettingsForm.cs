@@ -1,12 +1,4 @@
 using Melmeren;
-using DevCtl;
-using DevCtl.ExpertE;
-using DevCtl.PListMemo;
-using DevCtl.TestEditor;
-using dZeux;
-using MOne;
-using MOne.ExpertE;
-using MOne.PListMemo;
 using EvvaLio;
 using System;
 using System.Collections.Generic;

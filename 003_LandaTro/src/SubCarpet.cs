@@ -78,12 +78,12 @@ namespace LandaTro {
 
     /// <summary>
     /// With an empty range the min/max stay at the int extremes and the subtraction overflows; kg
-    /// always comes out 0.
+    /// is the weight of the bars in the range, weighed as Carpet.BarMass weighs them.
     /// </summary>
     public void GetDims(out int wi, out int le, out int kg) {
       int minx = int.MaxValue; int maxx = int.MinValue;
       int miny = int.MaxValue; int maxy = int.MinValue;
-      kg = 0;
+      double mass = 0;
       for(int i = firstBar; i < lastBar; ++i) {//for each bar
         if(i == owner.Bars.Count) { break; }
         Stab3d stb = owner.Bars.ElementAt(i);//(split without band in mind)
@@ -95,8 +95,9 @@ namespace LandaTro {
         if(qmas2 > maxx) maxx = qmas2;
         if(stb.Offset < miny) miny = stb.Offset; //smaller walldome value
         if(stb.Offset > maxy) maxy = stb.Offset; //larger
+        mass += Carpet.BarKg(stb);
       }
-      wi = maxx - minx; le = maxy - miny;
+      wi = maxx - minx; le = maxy - miny; kg = (int)mass;
     }
 
     public void SetFirstIndex(int i) { firstBar = i; }

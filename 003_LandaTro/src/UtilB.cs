@@ -1,5 +1,3 @@
-using DevCtl;
-using PCD;
 using System;
 using System.Collections.Generic;
 using System.Drawing.Text;
@@ -7,13 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.IO;
 using EvvaLio;
-using Execute;
-using Execute.Win;
 using System.Runtime.CompilerServices;
-using MO;
-using static Facet.Combinatorics.Collections;
-using EvvaLio.Comm;
-using EvvaLio.MyGrid;
 
 namespace LandaTro
 {

@@ -2,10 +2,6 @@ using EvvaLio;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Melmeren;
-using MOne;
-using DevCtl;
-using EvvaLio.Comm;
-using EvvaLio.MyGrid;
 
 namespace LandaTro
 {
