@@ -105,8 +105,8 @@ namespace Geometry.Tests
         [Fact]
         public void Triangulation_clips_a_concave_polygon_into_triangles_inside_it()
         {
-            // An L shape, clockwise, lying in a tilted plane (z = x).
-            var flat = Indexed(P(0, 0), P(0, 4), P(2, 4), P(2, 2), P(4, 2), P(4, 0));
+            // An L shape, clockwise from its reflex corner, lying in a tilted plane (z = x).
+            var flat = Indexed(P(2, 2), P(4, 2), P(4, 0), P(0, 0), P(0, 4), P(2, 4));
             var contour = flat.Select(p => new Point3(p.X, p.Y, p.X) { vertIdx = p.vertIdx }).ToList();
             var tris = Triangulation.TriangulateContour(contour);
 
@@ -119,6 +119,14 @@ namespace Geometry.Tests
                 Assert.True(Utils.IsPointInContour(c, flat), t.ToString());
                 for (int k = 0; k < 3; k++)
                     Assert.Equal(contour[t.Indices[k]], t.Segments[k].P1);
+            }
+
+            // An arrow, counterclockwise: the ear at (0,0) would hold the notch corner (2,1).
+            var arrow = Indexed(P(0, 0), P(4, 0), P(4, 4), P(2, 1), P(0, 4));
+            foreach (var t in Triangulation.TriangulateContour(arrow))
+            {
+                var corners = t.Segments.Select(s => s.P1).ToList();
+                Assert.DoesNotContain(arrow, p => !corners.Contains(p) && Utils.IsPointInContour(p, corners));
             }
 
             Assert.Throws<InvalidOperationException>(() => Triangulation.TriangulateContour(Indexed(P(0, 0), P(1, 1))));

@@ -47,6 +47,12 @@ namespace LandaTro.Tests
             var p = new Carpet();
             Assert.True(p.ReadTec(plain));
             Assert.Equal(("P7", 7, 0), (p.Nr, p.PosInt(), p.LageIndex()));
+            // A file in an output folder Red is of its parent's layer.
+            Directory.CreateDirectory(Path.Combine(dir, "UXSI", "Red"));
+            File.Copy(plain, Path.Combine(dir, "UXSI", "Red", "P7.TEC"));
+            p = new Carpet();
+            Assert.True(p.ReadTec(Path.Combine(dir, "UXSI", "Red", "P7.TEC")));
+            Assert.Equal(2, p.LageIndex());
 
             // A line of another kind makes the file unreadable.
             foreach (string bad in new[] { "0 0 1000 12", "0 0 x 12 1", "$9 nine", "$18 eight", "text" })
@@ -121,11 +127,13 @@ namespace LandaTro.Tests
             Assert.Equal("1000", c.RingLen);
             Assert.Equal(3000 - 1950, c.BandOffset_pxml);
 
-            // A bar that crosses no band line makes no band.
-            File.WriteAllLines(path, new[] { "$8 400", "0 0 300 10 1", "0 1000 300 10 1" });
+            // A band line that no bar crosses (1950, between the bars) makes no band.
+            File.WriteAllLines(path, new[] { "$8 400", "0 0 1000 10 1", "0 500 1000 10 1", "2000 0 1000 10 1" });
             c = new Carpet();
             Assert.True(c.ReadXMLorTEC(path));
-            Assert.Equal(c.BarMass, c.Weight, 9);
+            Assert.Equal(c.BarMass + 0.5 * (18 * 0.8 * 1e-6 * 7850 + new BandData().SpiralWeight()), c.Weight, 9);
+            TecConverter.ConvertOne(path);
+            Assert.Equal(new[] { 3000 - 400 }, BandXs(Path.Combine(dir, "W.pxml")));
         }
 
         [Fact]
