@@ -63,7 +63,7 @@ namespace GEOM
             {
             return X * other.Y - Y * other.X;
             }
-        public float length()
+        float length()
             {
             return (float)Math.Sqrt(X * X + Y * Y);
             }
