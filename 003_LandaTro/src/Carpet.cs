@@ -76,7 +76,6 @@ namespace LandaTro
             MelmerenType = head.MelmerenType;
             namePath = head.namePath;
             OrigPath = path;
-            Recalc_Wi_Le();
         }
 
         internal static double BarKg(Stab3d bar)
