@@ -25,7 +25,7 @@ namespace Geometry
 
         public static Plane FromPointAndNormal(Point3 point, Vector3 normal)
         {
-            double d = Vector3.Dot(normal, point.ToVector3());
+            double d = Vector3.Dot(normal.Normalized(), point.ToVector3());
             return new Plane(normal, d);
         }
 

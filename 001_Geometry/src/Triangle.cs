@@ -86,7 +86,7 @@ namespace Geometry
             Triangle currentTriangle = unorderedTriangles[0];
             unorderedTriangles.Remove(unorderedTriangles[0]);
 
-            while (unorderedTriangles.Count > 1)
+            while (unorderedTriangles.Count > 0)
             {
                 for (int i = 0; i < unorderedTriangles.Count; i++)
                 {

@@ -154,7 +154,7 @@ namespace Geometry.Tests
         [Fact]
         public void Plane_intersects_segments_lines_and_projects_points()
         {
-            var plane = Plane.FromPointAndNormal(P(0, 0, 5), new Vector3(0, 0, 1));
+            var plane = Plane.FromPointAndNormal(P(0, 0, 5), new Vector3(0, 0, 2));
             Assert.Equal(5, plane.D, 9);
             Assert.True(plane.Normal.IsNormalized());
             Assert.Equal(P(1, 2, 5), plane.IntersectSegment(new Segment(P(1, 2, 0), P(1, 2, 10))));
@@ -216,8 +216,8 @@ namespace Geometry.Tests
             Assert.False(a.isAdjacentTo(c));
             var list = new List<Triangle> { a, c, b };
             var ordered = Triangle.OrderTriangles(list);
-            Assert.Equal(new[] { a, b }, ordered);
-            Assert.Equal(new[] { c }, list);
+            Assert.Equal(new[] { a, b, c }, ordered);
+            Assert.Empty(list);
             Assert.False(a.isAdjacentTo(far));
         }
 

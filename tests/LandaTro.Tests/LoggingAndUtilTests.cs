@@ -58,10 +58,10 @@ namespace LandaTro.Tests
             LoggerM.CloseIface();
 
             var log = ReadShared(Path.Combine(Application.StartupPath, "BAMCADlog.txt"));
-            // The constructor writes its header before it enables logging, so the header is left out.
-            Assert.Equal(new[] { "plain 1", "\tflag = True", "callback", "return true;", "}  // function" }, log);
+            const string header = "//*** AUTOMATICALLY CREATED CODE ";
+            Assert.Equal(new[] { header, "plain 1", "\tflag = True", "callback", "return true;", "}  // function" }, log);
             var script = ReadShared(Path.Combine(Application.StartupPath, "TestProg.cs"));
-            Assert.Equal(new[] { "/*  1*/\t\tflag = true", "/*  2*/\treturn true;", "/*  3*/\t}  // function" }, script);
+            Assert.Equal(new[] { header, "/*  1*/\t\tflag = true", "/*  2*/\treturn true;", "/*  3*/\t}  // function" }, script);
 
             string path = Path.GetTempFileName();
             var serial = new SerialLogger();
@@ -84,6 +84,11 @@ namespace LandaTro.Tests
             Assert.Equal(Util.GetCurrentFullName(), FileLocker.FileOwner(file));
             Assert.True(locker.EnableSave());
             Assert.False(locker.DenyWrite(true));
+            var second = new FileLocker(file); // the file is locked already: not this locker's lock
+            Assert.False(second.EnableSave());
+            Assert.True(second.DenyWrite(true));
+            second.Release();
+            Assert.True(FileLocker.IsLocked(file));
             locker.ChangeLock(Path.Combine(dir, "other.xml"));
             Assert.False(FileLocker.IsLocked(file));
             Assert.True(FileLocker.IsLocked(Path.Combine(dir, "other.xml")));

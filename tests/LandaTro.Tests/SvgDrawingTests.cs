@@ -54,6 +54,16 @@ namespace LandaTro.Tests
             var mid = r.Text("AB", P(5, 5), eHorAlign.Mid);
             Assert.True(mid.X[0].Value < 20);
             Assert.Equal(20 - mid.X[0].Value, SvgCreat.MeasureString("AB").Width / 2, 3);
+            int count = r.Children.Count;
+            r.Text("AB", P(5, 5), needbox: true);
+            var box = Assert.IsType<SvgPath>(r.Children[count]); // the frame, then the text
+            Assert.Equal(count + 2, r.Children.Count);
+            Assert.Equal(P(17, 93), (PointF)box.FirstPt());
+
+            var block = SvgDocument.FromSvg<SvgDocument>("<svg xmlns=\"http://www.w3.org/2000/svg\"><text x=\"1\" y=\"2\">b</text></svg>");
+            var blocktext = (SvgText)block.Children[0];
+            r.AddBlock(block, 5, 6, 2, "k");
+            Assert.Equal(2, blocktext.Transforms.Count); // scale and translate
 
             Assert.Contains(line, r.Children);
             Assert.Contains(rect, r.Children);
@@ -109,6 +119,12 @@ namespace LandaTro.Tests
             Assert.Equal("....", r.DimHor(0, 0, 10, "L", 10).Text);
             SvgCreat.InitParam(true, true);
             Assert.Equal("L=2,5", r.DimHor(0, 0, 10, "L", 2.5f).Text);
+
+            // The text keeps the same gap to its dimension line wherever the line lies.
+            var near = r.DimHor(0, -30, 30, "B", 60);
+            var far = r.DimHor(0, 70, 130, "B", 60);
+            Assert.Equal(near.X[0].Value + 200, far.X[0].Value, 3);
+            Assert.Equal(near.Y[0].Value, far.Y[0].Value, 3);
         }
 
         static SvgPath Polyline(params Vector[] pts)
@@ -154,6 +170,16 @@ namespace LandaTro.Tests
             Assert.False(a.ChangePt(9, new Vector(3, 3)));
             a.Close();
             Assert.False(a.ChangePt(a.PathData.Count - 1, new Vector(3, 3)));
+
+            var parsed = SvgDocument.FromSvg<SvgDocument>("<svg xmlns=\"http://www.w3.org/2000/svg\"><path d=\"M1 2 L6 2 L6 8\"/><text x=\"1\" y=\"2\">t</text></svg>");
+            var path = (SvgPath)parsed.Children[0];
+            var arcs = new List<bool>();
+            Assert.Equal(new[] { P(1, 2), P(6, 2), P(6, 8) }, path.Points(ref arcs).Select(v => (PointF)v));
+            Assert.Equal(P(1, 2), (PointF)path.FirstPt());
+            Assert.True(path.ChangePt(0, new Vector(0, 2)));
+            Assert.Equal(P(0, 2), (PointF)path.FirstPt());
+            Assert.True(parsed.Move(1, 1)); // a text without transforms
+            Assert.Equal(2, ((SvgText)parsed.Children[1]).X[0].Value);
         }
 
         [Fact]

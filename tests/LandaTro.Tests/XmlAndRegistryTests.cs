@@ -29,6 +29,13 @@ namespace LandaTro.Tests
                 doc.Load(file);
                 Assert.Equal("XML", doc.DocumentElement.Name);
                 Assert.Equal(2, doc.DocumentElement.ChildNodes.Count);
+
+                XmlH.WriteStr(file, "Layer", "1", "name", "UETA");
+                XmlH.WriteStr(file, "Layer", "2", "name", "UXSI");
+                Assert.Equal("UETA", XmlH.ReadStr(file, "Layer", "1", "name"));
+                Assert.Equal("UXSI", XmlH.ReadStr(file, "Layer", "2", "name"));
+                Assert.Null(XmlH.ReadStr(file, "Layer", "3", "name"));
+                Assert.Null(XmlH.ReadStr(file, "Rope", null, "name"));
             }
             finally
             {
@@ -124,6 +131,12 @@ namespace LandaTro.Tests
                 Assert.Equal(123, grid.Columns["A"].Width);
                 Assert.Equal(55, grid.Columns["B"].Width);
                 Assert.Equal(TestRoot, RegMgr.GetRegRoot());
+
+                ClearRoot(); // saving on a fresh registry: the settings root does not exist yet
+                RegMgr.SaveGridWidths(grid);
+                grid.Columns["A"].Width = 10;
+                RegMgr.RestoreGridWidths(grid);
+                Assert.Equal(123, grid.Columns["A"].Width);
             }
             finally
             {

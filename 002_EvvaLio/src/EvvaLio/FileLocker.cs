@@ -56,10 +56,11 @@ namespace EvvaLio
             {
                 filename = fnam;
                 lockerfile = LockFile(fnam);
-                // An existing lock file leaves LockMode unchanged, so this object does not own it
-                // and Release will not delete it.
+                // An existing lock file sets mode 1, so this object does not own it and Release will
+                // not delete it.
                 if (File.Exists(lockerfile))
                 {
+                    LockMode = 1;
                     return;
                 }
 

@@ -210,7 +210,7 @@ namespace EvvaLio
 				if (!create)
 					return false;
 
-				RegistryKey rk = Registry.CurrentUser.OpenSubKey(regnode_underHKCU, true);
+				RegistryKey rk = Registry.CurrentUser.CreateSubKey(regnode_underHKCU);
 				rk.CreateSubKey(key);
 				rk.Close();
 

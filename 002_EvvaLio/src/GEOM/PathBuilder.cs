@@ -171,7 +171,7 @@ namespace GEOM
             var segZ = seg as SvgClosePathSegment;
             if (segM != null)    // it's a moveto
                 {
-                segM.Start = newpt.toPF();
+                segM.End = newpt.toPF();
                 return true;
                 }
             else if (segL != null)
@@ -249,7 +249,8 @@ namespace GEOM
         /// </summary>
         public static float Rotation(this SvgElement ele)
             {
-
+            if (ele.Transforms == null)
+                return 0;
             foreach (var t in ele.Transforms)
                 {
                 var rot = t as SvgRotate;
@@ -313,7 +314,7 @@ namespace GEOM
 
             if (text != null)
                 {
-                if (text.Transforms.Count != 0)
+                if (text.Transforms != null && text.Transforms.Count != 0)
                     {
                     var txf0 = text.Transforms[0];
                     // A leading rotation is rebuilt around the moved anchor. Its centre must
@@ -719,8 +720,8 @@ namespace GEOM
             }
 
         /// <summary>
-        /// End point of a segment. For a moveto this is Start. Cubic, quadratic and close segments
-        /// return null.
+        /// End point of a segment. For a moveto this is End, its only point. Cubic, quadratic and
+        /// close segments return null.
         /// </summary>
         public static Vector LastPt(this Svg.Pathing.SvgPathSegment genseg)
             {
@@ -731,7 +732,7 @@ namespace GEOM
             var segQ = genseg as SvgQuadraticCurveSegment;
             var segZ = genseg as SvgClosePathSegment;
 
-            if (segM != null) return segM.Start.toV();    // it's a moveto
+            if (segM != null) return segM.End.toV();    // it's a moveto
             else if (segL != null) return segL.End.toV();    // lineto end 
             else if (segA != null)
                 {
@@ -750,7 +751,7 @@ namespace GEOM
             var segQ = genseg as SvgQuadraticCurveSegment;
             var segZ = genseg as SvgClosePathSegment;
 
-            if (segM != null) return segM.Start.toV();    // it's a moveto
+            if (segM != null) return segM.End.toV();    // it's a moveto
             else if (segL != null) return segL.Start.toV();    // lineto start 
             else if (segA != null)
                 {

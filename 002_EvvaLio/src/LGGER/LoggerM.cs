@@ -5,8 +5,8 @@ namespace LGGER {
 
     public class LoggerM {
         public LoggerM() {
-            Init();
             Enable(true);
+            Init();
 		}
 
 		private static StreamWriter logfile;

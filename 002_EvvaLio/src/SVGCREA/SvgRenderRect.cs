@@ -145,6 +145,8 @@ namespace SVGCREA
           }
           // Existing transforms are dropped here. Text rotation was read out first so it can be
           // re-added after the scale and translate.
+          if (item.Transforms == null)
+            item.Transforms = new SvgTransformCollection();
           item.Transforms.Clear();
           SvgScale sc1=new SvgScale(sc);
           // The translate sits after the scale, so the point becomes sc*(p+t). Dividing the offset
@@ -656,7 +658,7 @@ namespace SVGCREA
         textpt = ddpt2;
       else if (dimo == eDimMode.NormalLeTxt)
         textpt = ddpt1;
-      Vector textoffs = textpt.perpVector().normal() * ds.DimTxtGap;
+      Vector textoffs = dimlineperp * ds.DimTxtGap;
       return DimMake(kp1, kp2, dimlinept, (textpt + textoffs).toPF(), txtin, value, offsi, dimo, ds.DimTxtGap);
     }
     /// <summary>
@@ -1194,6 +1196,8 @@ namespace SVGCREA
         MessageBox.Show("dummyfont is null!");
         return null;
       }
+      if (tx.Transforms == null)
+        tx.Transforms = new SvgTransformCollection();
       float rotation_deg = PathBuilder.Rotation(tx);
       float scalefact = PathBuilder.ScaleFact(tx);
       float sizemul = tx.FontSize.Value / dummyFont.Size*scalefact;

@@ -54,7 +54,7 @@ namespace XMLExt
       if (!exis)
         return null;
       doc.Load (xmlfile);
-      XmlNode node = doc.FindNode (classname, id_mayNULL, true);
+      XmlNode node = doc.FindNode (classname, id_mayNULL, false);
       if (node == null)
         return null;
       return node.Str (attname);
@@ -82,8 +82,7 @@ namespace XMLExt
         doc.AppendChild (root);
       }
       // A found node is appended to root again, which moves it under root as the last child.
-      XmlNode node = doc.FindNode (classname, id, false);
-      if (node == null) node = doc.CreateElement (string.Empty, classname, string.Empty);
+      XmlNode node = root.FindNode (classname, id, true);
       root.AppendChild (node);
       doc.WriteString (node, attname, value);
       doc.Save (xmlfile);
