@@ -198,12 +198,13 @@ namespace LandaTro
         }
 
         /// <summary>
-        /// Reinforcement layer 1 to 4 from the folder that holds the file (as UtilB.Find_Tec_Pxml
-        /// names the layer folders); a file in an output folder Red takes its parent; else 0.
+        /// Reinforcement layer 1 to 4 from the folder that holds the file the carpet is named after
+        /// (as UtilB.Find_Tec_Pxml names the layer folders); a file in an output folder Red takes
+        /// its parent; else 0.
         /// </summary>
         public int LageIndex()
         {
-            string[] parts = OrigPath.Split('\\', '/');
+            string[] parts = namePath.Split('\\', '/');
             int folder = parts.Length - 2;
             if (folder >= 0 && parts[folder].ToUpperInvariant() == "RED")
                 folder--;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using EvvaLio;
@@ -39,7 +40,7 @@ namespace LandaTro
             if (command == "settings" && args.Length == 1)
             {
                 Application.EnableVisualStyles();
-                Application.Run(new SettingsDialog());
+                new SettingsDialog().ShowDialog();
                 return 0;
             }
             Console.WriteLine("usage: LandaTro red [folder]                combine the carpets of a folder into RED files");
@@ -55,7 +56,7 @@ namespace LandaTro
                 Console.WriteLine("'{0}' is no folder", folder);
                 return 1;
             }
-            List<string> files = folder == null ? UtilB.BrowseFolderTec_Pxml() : UtilB.Find_Tec_Pxml(folder);
+            List<string> files = folder == null ? UtilB.BrowseFolderTec_Pxml() : UtilB.Find_Tec_Pxml(Path.GetFullPath(folder));
             if (files == null || !MultiCarpet.Init(files))
             {
                 Console.WriteLine("no .TEC or .PXML files found");
@@ -83,9 +84,21 @@ namespace LandaTro
             {
                 return labels.CreatePdf() == 0 ? 0 : 1;
             }
-            catch (System.ComponentModel.Win32Exception e)
+            catch (System.ComponentModel.Win32Exception)
             {
-                Console.WriteLine("{0} is written, but no PDF reader opened it: {1}", pdf, e.Message);
+                // Mono runs the file itself instead of handing it to the PDF reader: xdg-open does
+                // that, and waits while the reader has it open.
+                try
+                {
+                    Process open = Process.Start("xdg-open", "\"" + pdf + "\"");
+                    if (!open.WaitForExit(5000) || open.ExitCode == 0)
+                        return 0;
+                    Console.WriteLine("{0} is written, but no PDF reader opened it: xdg-open exited with {1}", pdf, open.ExitCode);
+                }
+                catch (System.ComponentModel.Win32Exception e)
+                {
+                    Console.WriteLine("{0} is written, but no PDF reader opened it: {1}", pdf, e.Message);
+                }
                 return 1;
             }
         }

@@ -17,6 +17,15 @@ namespace LandaTro
 		static public bool EnablePxml = true;
 
 		/// <summary>
+		/// The files of a folder with the extension of pattern ("*.TEC"), matched ignoring case as
+		/// Windows does.
+		/// </summary>
+		static string[] GetFiles(string folder, string pattern)
+		{
+			return Directory.GetFiles(folder).Where(f => Path.GetExtension(f).Equals(pattern.Substring(1), StringComparison.OrdinalIgnoreCase)).ToArray();
+		}
+
+		/// <summary>
 		/// Returns null on cancel or when nothing is found; the folder is remembered only when
 		/// files were found.
 		/// </summary>
@@ -59,13 +68,13 @@ namespace LandaTro
 			if (parsechild == false)
 				if (Directory.Exists(selectedpath) == false) return lis;
 
-			var l = Directory.GetFiles(selectedpath, "*.TEC");
+			var l = GetFiles(selectedpath, "*.TEC");
 			bool found = !l.Length.Equals(0);
 			bool pxmlfound = false;
 			// .PXML files are searched only when the folder has no .TEC files.
 			if (!found && EnablePxml)
 			{
-				l = Directory.GetFiles(selectedpath, "*.PXML");
+				l = GetFiles(selectedpath, "*.PXML");
 				pxmlfound = !l.Length.Equals(0);
 			}
 
@@ -73,7 +82,7 @@ namespace LandaTro
 			// .PXML was already found.
 			if (forcepxml)
 			{
-				var lp = Directory.GetFiles(selectedpath, "*.PXML");
+				var lp = GetFiles(selectedpath, "*.PXML");
 				var l2 = l.ToList();
 				for (int i = 0; i < lp.Length; i++)
 				{
@@ -116,7 +125,7 @@ namespace LandaTro
 			var lisdir = Directory.GetDirectories(selectedpath);
 			for (int i = 0; i < lisdir.Count(); i++)
 			{
-				var l2 = Directory.GetFiles(lisdir.ElementAt(i), "*.tec");
+				var l2 = GetFiles(lisdir.ElementAt(i), "*.tec");
 				for (int j = 0; j < l2.Length; j++)
 				{
 					lis.Add(l2[j]);
@@ -133,7 +142,7 @@ namespace LandaTro
 			lisdir = Directory.GetDirectories(selectedpath);
 			for (int i = 0; i < lisdir.Count(); i++)
 			{
-				var l2 = Directory.GetFiles(lisdir.ElementAt(i), "*.PXML");
+				var l2 = GetFiles(lisdir.ElementAt(i), "*.PXML");
 				for (int j = 0; j < l2.Length; j++)
 				{
 					lis.Add(l2[j]);

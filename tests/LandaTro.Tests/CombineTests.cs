@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using EvvaLio;
@@ -64,6 +65,29 @@ namespace LandaTro.Tests
             Assert.Equal((int)(one.BarMass + one.BandMass_pxml + one.SpiralMass_pxml), one.Weight);
             var ext = outer.GetExtent(0, 1, 1);
             Assert.Equal((0f, 3000f, 2850f, 5700f), (ext.MinX, ext.MaxX, ext.MinY, ext.MaxY));
+        }
+
+        [Fact]
+        public void Red_on_a_relative_folder_combines_lower_case_tec_files_per_layer()
+        {
+            TestData.ClearSettings();
+            string dir = TestData.NewFolder("UETA", "UXSI");
+            TestData.Tec(Path.Combine(dir, "UXSI"), "1.tec", "P1", 3000, 20);
+            TestData.Tec(Path.Combine(dir, "UXSI"), "2.tec", "P2", 2800, 18);
+            TestData.Tec(Path.Combine(dir, "UETA"), "3.tec", "P3", 2600, 16);
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Path.GetDirectoryName(dir);
+            try
+            {
+                Assert.Empty(TestData.DismissingBoxes(() => Assert.Equal(0, Program.Run(new[] { "red", Path.GetFileName(dir) }))));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
+            Assert.True(File.Exists(Path.Combine(dir, "UXSI", "Red", "1_P2.tec")));
+            Assert.True(File.Exists(Path.Combine(dir, "UETA", "Red", "3.tec")));
+            Assert.Contains(Report(Path.Combine(dir, "UETA")), l => l.Contains("Different reinforcement layers"));
         }
 
         [Theory]
