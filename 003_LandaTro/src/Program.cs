@@ -88,17 +88,19 @@ namespace LandaTro
             {
                 // Mono runs the file itself instead of handing it to the PDF reader: xdg-open does
                 // that, and waits while the reader has it open.
+                string why;
                 try
                 {
                     Process open = Process.Start("xdg-open", "\"" + pdf + "\"");
                     if (!open.WaitForExit(5000) || open.ExitCode == 0)
                         return 0;
-                    Console.WriteLine("{0} is written, but no PDF reader opened it: xdg-open exited with {1}", pdf, open.ExitCode);
+                    why = "xdg-open exited with " + open.ExitCode;
                 }
                 catch (System.ComponentModel.Win32Exception e)
                 {
-                    Console.WriteLine("{0} is written, but no PDF reader opened it: {1}", pdf, e.Message);
+                    why = e.Message;
                 }
+                Console.WriteLine("{0} is written, but no PDF reader opened it: {1}", pdf, why);
                 return 1;
             }
         }
