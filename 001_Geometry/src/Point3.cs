@@ -4,8 +4,8 @@ using netDxf;
 namespace Geometry
 {
     /// <summary>
-    /// Mutable point. Equals uses a per-axis tolerance; the hash is built from the four-decimal
-    /// text form.
+    /// Mutable point. Equals uses a per-axis tolerance, so every point has the same hash: points
+    /// that compare equal must hash alike.
     /// </summary>
     public class Point3 : IEqualityComparer<Point3>
     {
@@ -152,12 +152,12 @@ namespace Geometry
 
         public override int GetHashCode()
         {
-            return this.ToString().ToLower().GetHashCode();
+            return 0;
         }
 
         public int GetHashCode([DisallowNull] Point3 p)
         {
-            return p.ToString().ToLower().GetHashCode();
+            return 0;
         }
 
         public void Translate(Vector3 vTranslate)

@@ -213,6 +213,7 @@ namespace Geometry
         {
             P1 *= scaling;
             P2 *= scaling;
+            vDirection = new Vector3(P1, P2);
             CalculateLength();
         }
     }

@@ -78,7 +78,8 @@ namespace Geometry
 
         /// <summary>
         /// Chains triangles so each shares an edge with the one before it. Items are removed from
-        /// the argument list, and an empty list throws.
+        /// the argument list, and an empty list throws. A triangle with no unsorted neighbour is
+        /// followed by the first one left, which starts a new chain.
         /// </summary>
         public static List<Triangle> OrderTriangles(List<Triangle> unorderedTriangles)
         {
@@ -88,6 +89,7 @@ namespace Geometry
 
             while (unorderedTriangles.Count > 0)
             {
+                int left = unorderedTriangles.Count;
                 for (int i = 0; i < unorderedTriangles.Count; i++)
                 {
                     if (currentTriangle.isAdjacentTo(unorderedTriangles[i]))
@@ -97,6 +99,12 @@ namespace Geometry
                         currentTriangle = sortedTriangles[sortedTriangles.Count - 1];
                         break;
                     }
+                }
+                if (unorderedTriangles.Count == left)
+                {
+                    currentTriangle = unorderedTriangles[0];
+                    sortedTriangles.Add(currentTriangle);
+                    unorderedTriangles.RemoveAt(0);
                 }
             }
 

@@ -350,6 +350,14 @@ namespace Geometry
             List<Triangle> triangles = new List<Triangle>();
             List<Point3> towerPoints = new List<Point3>(contour);
 
+            // Turning sense of the contour in XY (shoelace sum); an ear's corner turns the same way.
+            double turn = 0;
+            for (int k = 0; k < towerPoints.Count; k++)
+            {
+                Point3 p = towerPoints[k], q = towerPoints[(k + 1) % towerPoints.Count];
+                turn += p.X * q.Y - q.X * p.Y;
+            }
+
             int i = 0;
             while (towerPoints.Count > 2)
             {
@@ -362,7 +370,8 @@ namespace Geometry
                 Point3 B = towerPoints[i];
                 Point3 C = towerPoints[next];
 
-                if (!IsVertexInsideTriangle(A, B, C, towerPoints))
+                double cornerTurn = (B.X - A.X) * (C.Y - B.Y) - (B.Y - A.Y) * (C.X - B.X);
+                if (cornerTurn * turn >= 0 && !IsVertexInsideTriangle(A, B, C, towerPoints))
                 {
                     Triangle t = new Triangle(A, B, C);
                     t.Indices = new int[] { A.vertIdx.Value, B.vertIdx.Value, C.vertIdx.Value };

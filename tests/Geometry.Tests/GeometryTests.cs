@@ -141,6 +141,8 @@ namespace Geometry.Tests
             Assert.Equal(4, tris.Sum(Area), 6);
             Assert.Equal(4, square.Count);
             Assert.Equal(new[] { 0, 1, 2, 3 }, tris.SelectMany(t => t.Indices).Distinct().OrderBy(i => i));
+            // An arrow of area 10 whose notch corner (2,1) is reflex: no triangle may lie outside it.
+            Assert.Equal(10, Utils.TriangulateContour(Indexed(P(0, 0), P(4, 0), P(4, 4), P(2, 1), P(0, 4))).Sum(Area), 6);
 
             var bottom = Indexed(P(0, 0), P(1, 0), P(0, 1));
             var top = bottom.Select(p => new Point3(p.X, p.Y, 1) { vertIdx = p.vertIdx + 3 }).ToList();
@@ -198,6 +200,9 @@ namespace Geometry.Tests
             Assert.False(s1.IntersectWith(new Segment(P(0, 4), P(1, 3)), out _));
             Assert.True(Segment.OnSegment(s1, P(1, 1)));
             Assert.False(Segment.OnSegment(s1, P(-1, -1)));
+            var mirrored = new Segment(P(1, 0), P(3, 0));
+            mirrored.ScaleBy(-1);
+            Assert.True(Segment.OnSegment(mirrored, P(-2, 0)));
         }
 
         [Fact]
@@ -218,6 +223,9 @@ namespace Geometry.Tests
             var ordered = Triangle.OrderTriangles(list);
             Assert.Equal(new[] { a, b, c }, ordered);
             Assert.Empty(list);
+            // a's neighbours b and d branch: after the chain a, b, c comes d.
+            var d = new Triangle(P(0, 0), P(0, 1), P(-1, 0));
+            Assert.Equal(new[] { a, b, c, d }, Triangle.OrderTriangles(new List<Triangle> { a, b, d, c }));
             Assert.False(a.isAdjacentTo(far));
         }
 
@@ -272,6 +280,7 @@ namespace Geometry.Tests
             Assert.Equal(new Vector3(0, 0, 2), new Vector3(2, 0, 0).GetPerpendicularVector());
             Assert.Equal(P(0.5, 1, 1.5), P(1, 2, 3) * 0.5);
             Assert.True(P(1, 1, 1).Equals(P(1.0005, 1, 1)));
+            Assert.Contains(P(1.00004, 0), new HashSet<Point3> { P(1.00006, 0) });
             Assert.True(Vector3.isColinear(new Vector3(1, 0, 0), new Vector3(1, 0.0005, 0)));
             Assert.False(Vector3.isColinear(new Vector3(10, 0, 0), new Vector3(10, 0.005, 0)));
         }
