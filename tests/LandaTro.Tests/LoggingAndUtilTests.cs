@@ -21,6 +21,7 @@ namespace LandaTro.Tests
         [Fact]
         public void LoggerX_writes_nested_blocks_through_TracerX_and_keeps_disabled_ones_quiet()
         {
+            string Me = nameof(LoggerX_writes_nested_blocks_through_TracerX_and_keeps_disabled_ones_quiet).ToUpper();
             LoggerX.EnableLog("tests");
             try
             {
@@ -33,16 +34,18 @@ namespace LandaTro.Tests
                 LoggerX.LogStack();
                 Assert.Equal(1, LoggerX.RetInt(1));
                 Assert.Equal(0, LoggerX.tabs);
+                using (new DispLogger()) { }
             }
             finally
             {
                 LoggerX.DisableLog();
             }
             LoggerX.Log("after");
+            using (LoggerX.DebugFun()) { }
 
             var lines = ReadShared(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TracerX.log"))
                 .Select(l => l.Substring(l.IndexOf(" tests ") + 7)).ToList();
-            Assert.Equal(new[] { "OUTER BEGIN", "     value 7", "     sure 1", "        **OUTER, ", "OUTER END" }, lines);
+            Assert.Equal(new[] { "OUTER BEGIN", "     value 7", "     sure 1", "        **OUTER, ", "OUTER END", Me + " BEGIN", Me + " END" }, lines);
         }
 
         [Fact]

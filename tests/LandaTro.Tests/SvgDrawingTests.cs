@@ -45,6 +45,12 @@ namespace LandaTro.Tests
             Assert.Equal(P(30, 100), seg.End);
             Assert.Equal(10, seg.RadiusX);
 
+            // Colour index 8 is the dark gray after 7, and -1 masks to the last index, 255.
+            r.SetStrokeClr(8);
+            Assert.Equal(Color.FromArgb(0x80, 0x80, 0x80), ((SvgColourServer)r.Line(P(0, 0), P(1, 1)).Stroke).Colour);
+            Assert.Equal(Color.FromArgb(0xDD, 0xDD, 0xDD), SvgCreat.GetColor(-1));
+            Assert.Single(TestData.DismissingBoxes(() => new SvgRenderRect().Labelit("1", P(0, 0))));
+
             var cir = r.Cir(P(5, 5), 3);
             Assert.Equal(new[] { 20f, 90f, 6f }, new[] { cir.CenterX.Value, cir.CenterY.Value, cir.Radius.Value });
 
@@ -144,6 +150,19 @@ namespace LandaTro.Tests
             var pts = axis.PathData.Select(s => s.LastPt()).Where(v => v != null).Select(v => (PointF)v).ToList();
             Assert.Equal(new[] { P(0, 1), P(9, 1), P(9, 10), P(11, 10), P(11, -1), P(0, -1) }, pts);
             Assert.IsType<SvgClosePathSegment>(axis.PathData.Last());
+            Assert.Equal(6, axis.OffsetedPts(1).Count); // the closing segment adds no point
+
+            // A Vector taken over as the cursor keeps its coordinates when Vector2 points follow.
+            var held = new Vector(1, 1);
+            var cursor = new SvgPath();
+            cursor.Start(held);
+            cursor.AddVertex(new System.Numerics.Vector2(5, 5));
+            cursor.Start(held);
+            cursor.Start(new System.Numerics.Vector2(7, 7));
+            Assert.Equal(P(1, 1), (PointF)held);
+            // A half circle on a vertical chord turns its ellipse along the chord.
+            cursor.AddHalfCirc(new Vector(7, 17), 3);
+            Assert.Equal(90, Assert.IsType<SvgArcSegment>(cursor.PathData[1]).Angle, 3);
 
             var a = Polyline(new Vector(0, 0), new Vector(1, 0));
             var b = Polyline(new Vector(5, 5), new Vector(6, 6));
@@ -180,6 +199,13 @@ namespace LandaTro.Tests
             Assert.Equal(P(0, 2), (PointF)path.FirstPt());
             Assert.True(parsed.Move(1, 1)); // a text without transforms
             Assert.Equal(2, ((SvgText)parsed.Children[1]).X[0].Value);
+
+            var curves = (SvgPath)SvgDocument.FromSvg<SvgDocument>("<svg xmlns=\"http://www.w3.org/2000/svg\"><path d=\"M0 0 C1 1 2 1 3 0 Q4 1 5 0\"/></svg>").Children[0];
+            Assert.Empty(TestData.DismissingBoxes(() => curves.Move(1, 1)));
+            var cubic = Assert.IsType<SvgCubicCurveSegment>(curves.PathData[1]);
+            var quad = Assert.IsType<SvgQuadraticCurveSegment>(curves.PathData[2]);
+            Assert.Equal(new[] { P(2, 2), P(3, 2), P(4, 1), P(5, 2), P(6, 1) },
+                new[] { cubic.FirstControlPoint, cubic.SecondControlPoint, cubic.End, quad.ControlPoint, quad.End });
         }
 
         [Fact]

@@ -49,6 +49,8 @@ namespace LandaTro.Tests
             var doc = new XmlDocument();
             doc.WriteDblArray("Arr", new[] { 1.5, -2, 3 });
             Assert.Equal(new[] { 1.5, -2, 3 }, doc.ReadDblArray("Arr"));
+            doc.WriteDblArray("Arr", new[] { 4.0 });
+            Assert.Equal(new[] { 4.0 }, doc.ReadDblArray("Arr"));
             Assert.Empty(doc.ReadDblArray("Missing"));
 
             doc = new XmlDocument();
@@ -59,6 +61,10 @@ namespace LandaTro.Tests
             Assert.Same(b3, doc.NodeFromPath(path.Substring(3)));
             Assert.Null(doc.NodeFromPath("XML=0.Cc=1"));
             Assert.Equal(4, doc.DocumentElement.NextAvailID("Bb"));
+            // A missing element goes under the root element of a loaded document.
+            doc.WriteString("Cc", "a", "1");
+            Assert.Equal("1", doc.DocumentElement["Cc"].GetAttribute("a"));
+            Assert.Same(doc.DocumentElement, doc.FindNodeB("Dd").ParentNode);
 
             var outline = doc.DocumentElement.AddNode("Outline");
             outline.AddPt(new GEOM.Point3d(1.5, -2, 30), 1);
@@ -72,6 +78,21 @@ namespace LandaTro.Tests
             Assert.Equal(7, outline.InfoValue_Int("Cnt", 0));
             Assert.Equal(-1, outline.InfoValue("Other", -1));
             Assert.Equal(-1, ((XmlNode)null).InfoValue("Len", -1));
+
+            // Written where the decimal comma is used, read where it is not, and the other way.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                outline.AddPt(new GEOM.Point3d(1.5, -2, 30), 2);
+                Assert.Equal(2.5, outline.InfoValue("Len", 0));
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                Assert.Equal(1.5, outline.InnerPt(2).X);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         const string TestRoot = "Software\\LandaTroTests\\Evva";

@@ -31,6 +31,7 @@ public static class ImageExt {  // file ImageExt.cs
                 }
             }
 
+            originalBmp.Dispose();
             return resultBmp;
         }
 

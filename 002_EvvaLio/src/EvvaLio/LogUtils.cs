@@ -11,9 +11,9 @@ namespace EvvaLio {
     /// constructor opened.
     /// </summary>
     public class DispLogger : IDisposable {
-        public DispLogger()
+        public DispLogger([System.Runtime.CompilerServices.CallerMemberName] string callerName = "")
         {
-            LoggerX.BeginFunc2(); 
+            LoggerX.BeginFunc2(callerName); 
         }
         public void Dispose()
         {
@@ -36,6 +36,8 @@ namespace EvvaLio {
         public static Stack<bool> funcstate = new Stack<bool>();  // enabled or not
         public static bool ena = true;
         public static TracerX.CallEnder DebugFun() {
+            if (Logg == null)
+                return null;
             Logger l = (Logg as Logger);
             TracerX.CallEnder insubfun = l.InfoCall();
             return insubfun;

@@ -65,8 +65,10 @@ namespace EvvaLio {
             }
 
         private void OKButt_Click(object sender, EventArgs e) {
-            if (lb.SelectedIndex == -1)
+            if (lb.SelectedIndex == -1) {
                 MsgBox.Show("nothing selected");
+                DialogResult = DialogResult.None;
+                }
             else
                 Close();
             }

@@ -226,8 +226,8 @@ namespace EvvaLio
             dlg.Title = title;
             if (dlg.ShowDialog() != DialogResult.OK)
                 return null;
-            // The chosen directory is remembered only when ForcedDir was given.
-            if (ForcedDir != null)
+            // The chosen directory is remembered only when no ForcedDir was given.
+            if (ForcedDir == null)
                 RegMgr.SetlastDir(Path.GetDirectoryName(dlg.FileName));
             return dlg.FileName;
         }
@@ -325,8 +325,8 @@ namespace EvvaLio
             {
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.FileName = "explorer";
-                // Builds the argument "filename,/select".
-                psi.Arguments = string.Format("{0},/select", filename);
+                // Builds the argument /select,"filename", which opens the folder with the file selected.
+                psi.Arguments = string.Format("/select,\"{0}\"", filename);
                 psi.UseShellExecute = true;
                 Process proc = new Process();
                 proc.StartInfo = psi;

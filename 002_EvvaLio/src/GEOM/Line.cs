@@ -8,7 +8,7 @@ using Svg;
 namespace GEOM
     {
     /// <summary>
-    /// A finite segment between two points. Intersections with it are limited to its length.
+    /// A segment between two points. Its intersections are those of the line through them.
     /// </summary>
     public class Line
         {
@@ -79,8 +79,8 @@ namespace GEOM
             {
             Vector p0;
 
-            // The XLine is passed as the segment startPt..startPt+direction. The intersection is
-            // therefore clipped to one direction length, not treated as an infinite line.
+            // The XLine is passed as the segment startPt..startPt+direction, whose line is the
+            // XLine itself.
             bool inters = LineSegment.LineSegementsIntersect(startPt, endPt, other.startPt, other.startPt + other.direction, out p0);
             if (!inters) LoggerX.Log("{0} NO INTERSECTION.4!!", mesg != null ? mesg : "");
             return p0;
@@ -91,8 +91,8 @@ namespace GEOM
 
         }
     /// <summary>
-    /// A line given as a start point and a direction vector. The intersect calls use only the span
-    /// from startPt to startPt+direction.
+    /// A line given as a start point and a direction vector. The intersect calls use the whole
+    /// line, not only the span from startPt to startPt+direction.
     /// </summary>
     public class XLine
         {
@@ -183,7 +183,8 @@ namespace GEOM
         {
 
         /// <summary>
-        /// Intersection of segments p-p2 and q-q2, found with the cross-product parameters t and u.
+        /// Intersection of the lines through p-p2 and q-q2, found with the cross-product parameters
+        /// t and u, which are not limited to the segments.
         /// Collinear overlaps count only when considerOverlapAsIntersect is set, and even then the
         /// returned point stays zero.
         /// </summary>

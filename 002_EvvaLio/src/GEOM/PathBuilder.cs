@@ -63,9 +63,9 @@ namespace GEOM
                     Vector v2 = (fien - fi).normal().perpVector() * offsetdist;
                     if (i == 0) ret.Add(fibeg + v1);  // add the first pt
                     Vector ps;
-                    // The shifted segments are intersected as finite segments. When they do not
-                    // cross within their lengths, the corner falls back to the middle point
-                    // shifted by the incoming segment's normal.
+                    // The lines through the shifted segments are intersected, also where they meet
+                    // beyond the segments' ends on the outer side of the corner. Only parallel
+                    // segments fall back to the middle point shifted by the incoming normal.
                     bool betw = Vector.inters(fibeg + v1, fi + v1, fi + v2, fien + v2, out ps);
                     if (betw) ret.Add(ps);
                     else ret.Add(fi + v1);
@@ -96,12 +96,12 @@ namespace GEOM
 
         /// <summary>
         /// Takes one point per PathData segment through NthPt. A segment type without a known end
-        /// point (curve or close) adds null, which the offset arithmetic then receives.
+        /// point (curve or close) is left out.
         /// </summary>
         public static List<Vector> OffsetedPts(this Svg.SvgPath pth, float offsetdist)
             {
             List<Vector> npth = new List<Vector>();
-            for (int i = 0; i < pth.numVerts(); i++) npth.Add(pth.NthPt(i));
+            for (int i = 0; i < pth.numVerts(); i++) if (pth.NthPt(i) != null) npth.Add(pth.NthPt(i));
             return OffsetedPts(npth, offsetdist);
             }
 
@@ -393,12 +393,11 @@ namespace GEOM
                         }
                     else if (segC != null)
                         {
-                        // Only the end points of a cubic are moved. Its control points stay in
-                        // place.
+                        // The control points move with the end points, so the curve keeps its shape.
                         segC.Start = segC.Start.addXY(dx, dy);
+                        segC.FirstControlPoint = segC.FirstControlPoint.addXY(dx, dy);
+                        segC.SecondControlPoint = segC.SecondControlPoint.addXY(dx, dy);
                         segC.End = segC.End.addXY(dx, dy);
-
-                        MessageBox.Show("cseg");
                         }
                     else if (segA != null)
                         {
@@ -407,7 +406,9 @@ namespace GEOM
                         }
                     else if (segQ != null)
                         {
-                        MessageBox.Show("qseg");
+                        segQ.Start = segQ.Start.addXY(dx, dy);
+                        segQ.ControlPoint = segQ.ControlPoint.addXY(dx, dy);
+                        segQ.End = segQ.End.addXY(dx, dy);
                         }
                     else if (segZ != null)
                         {
@@ -456,8 +457,8 @@ namespace GEOM
             }
 
         /// <summary>
-        /// Vector2 overload. The cursor's X and Y fields are overwritten in place rather than
-        /// replaced, so every holder of that Vector instance sees the new coordinates.
+        /// Vector2 overload. The cursor is replaced by a new Vector, so a Vector that an earlier
+        /// Start or AddVertex took over as the cursor keeps its coordinates.
         /// </summary>
         public static void Start(this Svg.SvgPath path, Vector2 sp)
             {
@@ -468,7 +469,7 @@ namespace GEOM
             SvgMoveToSegment msg = new SvgMoveToSegment(sp.toPF());
             path.PathData.Add(msg);
 
-            BD_lastpt.X = sp.X; BD_lastpt.Y = sp.Y;
+            BD_lastpt = new Vector(sp.X, sp.Y);
 
             }
         /// <summary>
@@ -597,15 +598,15 @@ namespace GEOM
         /// </summary>
         public static void AddHalfCirc(this SvgPath path, Vector pt, double archeight, bool negsweep = false)
             {
-            // The x radius is half the chord and the y radius is archeight. The Math.PI value is
-            // the ellipse rotation argument of SvgArcSegment. For a chord (0,0)-(10,0) and
-            // archeight 3, the radii are 5 and 3.
+            // The x radius is half the chord and the y radius is archeight, with the ellipse's x axis
+            // turned along the chord (rotation in degrees). For a chord (0,0)-(10,0) and archeight
+            // 3, the radii are 5 and 3.
             float Crad = BD_lastpt.distanceTo(pt) / 2;
             SvgArcSize arc = SvgArcSize.Small;
             SvgArcSegment segment =
                         new SvgArcSegment(
                             BD_lastpt.toPF(),
-                            (float)Crad, (float)archeight, (float)Math.PI,
+                            (float)Crad, (float)archeight, (float)((pt - BD_lastpt).angle() * 180 / Math.PI),
                             arc,
                             negsweep ? SvgArcSweep.Negative : SvgArcSweep.Positive,
                            pt.toPF());
@@ -670,7 +671,7 @@ namespace GEOM
             {
             SvgLineSegment segment =
                         new SvgLineSegment(BD_lastpt.toPF(), pt.toPF());
-            BD_lastpt.X = pt.X; BD_lastpt.Y = pt.Y;
+            BD_lastpt = new Vector(pt.X, pt.Y);
             path.PathData.Add(segment);
             }
 

@@ -106,7 +106,7 @@ namespace GEOM
             return (other - this).length();
             }
         /// <summary>
-        /// Intersection of the segments a1-a2 and b1-b2; false when they do not cross.
+        /// Intersection of the lines through a1-a2 and b1-b2; false when they are parallel.
         /// </summary>
         public static bool inters(Vector a1, Vector a2, Vector b1, Vector b2, out Vector p)
             {

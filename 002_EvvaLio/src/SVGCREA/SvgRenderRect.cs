@@ -345,7 +345,7 @@ namespace SVGCREA
     {
       clrindx = clrindx & 0xff;
       int[] colors = {
-      0xFF0000, 0xFF0000, 0xFFFF00, 0x00FF00, 0x00FFFF, 0x0000FF, 0xFF00FF, 0x808080, 0xC0C0C0,
+      0xFF0000, 0xFF0000, 0xFFFF00, 0x00FF00, 0x00FFFF, 0x0000FF, 0xFF00FF, 0x000000, 0x808080, 0xC0C0C0,
       0xFF0000, 0xFF8080, 0xA60000, 0xA65353, 0x800000, 0x804040, 0x4D0000, 0x4D2626, 0x260000, 0x261313,
       0xFF4000, 0xFF9F80, 0xA62900, 0xA66853, 0x802000, 0x805040, 0x4D1300, 0x4D3026, 0x260A00, 0x261813,
       0xFF8000, 0xFFBF80, 0xA65300, 0xA67C53, 0x804000, 0x806040, 0x4D2600, 0x4D3926, 0x261300, 0x261D13,
@@ -1303,6 +1303,11 @@ namespace SVGCREA
     /// </summary>
     public SvgText Labelit(string content, PointF pt, int horalign=0, int veraling=0,float sizemul=0.1f)
     {
+      if (dummyFont == null)
+      {
+        MessageBox.Show("dummyfont is null!");
+        return new SvgText();
+      }
       var worksize = dummyG.MeasureString(content, dummyFont, 1000, StringFormat.GenericTypographic);
       float desentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels);
 

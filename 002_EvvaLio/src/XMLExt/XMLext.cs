@@ -56,14 +56,14 @@ namespace XMLExt
       XmlElement nde = ownd.CreateElement (classname);
      
       if (doc != null)
-        doc.AppendChild (nde);
+        (doc.DocumentElement ?? (XmlNode)doc).AppendChild (nde);
       else el.AppendChild (nde);
       return nde;
     }
 
     /// <summary>
-    /// Reads V of the ElemInfoVal child whose Type equals key; the value is parsed with the culture
-    /// fallbacks of TParsedbl.
+    /// Reads V of the ElemInfoVal child whose Type equals key; the value is parsed as AddInfoValue
+    /// writes it, in en-US or invariant format.
     /// </summary>
     public static double InfoValue (this XmlNode parent, string key, double defval)
     {
@@ -72,7 +72,7 @@ namespace XMLExt
       if (nod == null) return defval;
       XmlAttribute att = nod.Attributes["V"];
       if (att == null) return defval;
-      return att.Value.TParsedbl (defval);
+      return att.Value.TParsedblEn (defval);
     }
     public static double InfoValue_DblEn (this XmlNode parent, string key, double defval)
     {
@@ -134,9 +134,9 @@ namespace XMLExt
     //add a point to a node, with key ptindx
     public static void AddPt (this XmlNode parent, GEOM.Point3d pt, int ptindx)
     {
-      parent.AddNode ("P" + ptindx.ToString () + "X", pt.X.ToString ());
-      parent.AddNode ("P" + ptindx.ToString () + "Y", pt.Y.ToString ());
-      parent.AddNode ("P" + ptindx.ToString () + "Z", pt.Z.ToString ());
+      parent.AddNode ("P" + ptindx.ToString () + "X", pt.X.ToString (CultureInfo.InvariantCulture));
+      parent.AddNode ("P" + ptindx.ToString () + "Y", pt.Y.ToString (CultureInfo.InvariantCulture));
+      parent.AddNode ("P" + ptindx.ToString () + "Z", pt.Z.ToString (CultureInfo.InvariantCulture));
     }
     //the xml node parent MUST contain a
     //point node with key ptinx
@@ -146,11 +146,11 @@ namespace XMLExt
 
       // A missing coordinate would be created by FindNodeB and reads as empty text, giving 0.
       string rec = parent.InnerTxt ("P" + ptinx.ToString () + "X", "");
-      p.X = rec.TParsedbl ();
+      p.X = rec.TParsedblEn ();
       rec = parent.InnerTxt ("P" + ptinx.ToString () + "Y", "");
-      p.Y = rec.TParsedbl ();
+      p.Y = rec.TParsedblEn ();
       rec = parent.InnerTxt ("P" + ptinx.ToString () + "Z", "");
-      p.Z = rec.TParsedbl ();
+      p.Z = rec.TParsedblEn ();
       return p;
     }
 

@@ -101,6 +101,9 @@ namespace XMLExt
         string vvi = string.Format ("v{0}", i);
         doc.WriteString (node, vvi, values[i].ToString ());
       }
+      // Values of an earlier, longer array are removed.
+      for (int i = values.Length; node.Attributes[string.Format ("v{0}", i)] != null; i++)
+        node.Attributes.RemoveNamedItem (string.Format ("v{0}", i));
     }
     /// <summary>
     /// The count comes from consecutive v0..vN attributes, so a gap ends the array early.
@@ -294,6 +297,7 @@ namespace XMLExt
       string all = "";
       foreach (XmlNode nod in head.ChildNodes)
       {
+        if (nod.Attributes == null) continue;  // comments and text have no attributes
         string pref = nod.Name;
         XmlAttribute id = nod.Attributes["id"];
         if (id != null) pref = pref + "." + id.Value;
@@ -538,7 +542,8 @@ namespace XMLExt
     }
     /// <summary>
     /// Searches descendants at any depth, not just direct children; with create set, a missing
-    /// element is appended directly under parent, with the id when one is given.
+    /// element is appended directly under parent, or under the root element of a document that
+    /// has one, with the id when one is given.
     /// </summary>
     public static XmlNode FindNode (this XmlNode parent, string classname, string id_mayNull, bool create = true)
     {
@@ -572,7 +577,7 @@ namespace XMLExt
         nde.Attributes.Append (att);
       }
       if (doc != null)
-        doc.AppendChild (nde);
+        (doc.DocumentElement ?? (XmlNode)doc).AppendChild (nde);
       else el.AppendChild (nde);
       return nde;
     }
