@@ -22,7 +22,7 @@ namespace LandaTro
         PdfFont NormalFont;
         PdfFont BoldFont;
         String pdffilename;
-        String[] tx;
+        String[] tx = new String[10];
 
         String logopath;
         int ErrCode;
@@ -96,12 +96,12 @@ namespace LandaTro
             double hetowi = (double)img.HeightPix / (double)img.WidthPix;
             double width = hei / hetowi;
             double xpos;
-            // An x of 0 centres the picture horizontally on the 105 mm width; otherwise x and y
-            // are millimetres from the bottom-left corner.
+            // An x of 0 centres the picture horizontally on the 105 mm width; otherwise x is
+            // millimetres from the left edge. y is millimetres from the bottom edge.
             if (x == 0)
             {
                 xpos = (xyl.X - width) / 2;
-                conti.Translate(xpos, y);
+                conti.Translate(xpos, ToPt(y));
             }
             else
             {

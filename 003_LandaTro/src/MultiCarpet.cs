@@ -139,9 +139,8 @@ namespace LandaTro
             iw -= cv;
 
             // The outer carpet may already be a multi-carpet, so its SubCarps count is the number
-            // of carpets nested so far; the check is for equality, so it stops at exactly
-            // maxelepc.
-            if (outher_Top.SubCarps.Count == maxelepc)
+            // of carpets nested so far; a single carpet has none and counts as one.
+            if (Math.Max(outher_Top.SubCarps.Count, 1) >= maxelepc)
                 return string.Format("maximal {0} carpets in multicarpet  ", maxelepc);
             // Weight per metre is taken over the outer carpet's width only, e.g. 600 kg over a
             // width of 8000 mm gives 75 kg/m.
@@ -189,7 +188,8 @@ namespace LandaTro
             if (RegMgr.GetRegRoot() == "unknown")
                 RegMgr.SetRegRoot(@"Software\MELMEREN\Red");
             NewIteration();
-            BuildElementList(true);
+            if (!BuildElementList(true))
+                return false;
 
             if (AllEle.Count < 2)
             {
@@ -271,7 +271,7 @@ namespace LandaTro
             {
                 Carpet cp = FindEle(np);
                 string infile = string.Format("Nr:{0} File:{1} L:{2} mm B:{3} mm offs:{4} weight:{5:0} kg", cp.PosInt()
-                                                , cp.OrigPath, cp.Width_i, cp.Length_i, cp.Ispxml ? cp.BandOffset_pxml : cp.BandOffset_tec, cp.Weight);
+                                                , cp.OrigPath, cp.Length_i, cp.Width_i, cp.Ispxml ? cp.BandOffset_pxml : cp.BandOffset_tec, cp.Weight);
                 sw.WriteLine(infile);
             }
 
@@ -410,8 +410,8 @@ namespace LandaTro
                 // The index ties the carpet back to its CarpFile in AllFiles, and ProzessFiles
                 // uses it to mark the files. It must match the loop order.
                 cp.indexToList = i;
-                // One unreadable file stops the load with AllEle partly filled; the caller does
-                // not check this return value.
+                // One unreadable file stops the load with AllEle partly filled; ReadXMLorTEC has
+                // reported it, and ProzessFiles then combines nothing.
                 if (!cp.ReadXMLorTEC(cf.FilewPath())) return false;
 
                 AllEle.Add(cp);

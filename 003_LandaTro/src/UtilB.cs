@@ -78,9 +78,9 @@ namespace LandaTro
 				pxmlfound = !l.Length.Equals(0);
 			}
 
-			// Adds .PXML files to whatever was found, but they are kept below only if .TEC or
-			// .PXML was already found.
-			if (forcepxml)
+			// Adds .PXML files to the .TEC files found, but they are kept below only if .TEC was
+			// found; .PXML files already found are not added again.
+			if (forcepxml && !pxmlfound)
 			{
 				var lp = GetFiles(selectedpath, "*.PXML");
 				var l2 = l.ToList();

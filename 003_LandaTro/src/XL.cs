@@ -73,7 +73,7 @@ namespace LandaTro
 
             // Prefixed form "(nnnn)text": four digits give the text number, the German text starts
             // at index 6. Example: "(0042)Datei" gives number 42 and "Datei".
-            if(input.Length>0 && input[0]=='(')
+            if(input.Length>5 && input[0]=='(' && input[5]==')' && int.TryParse(input.Substring(1, 4), out _))
             {
                 // Language 0 needs no lookup; only the prefix is stripped.
                 if (BamTools.LangNr == 0)

@@ -90,6 +90,29 @@ namespace LandaTro.Tests
             Assert.Contains(Report(Path.Combine(dir, "UETA")), l => l.Contains("Different reinforcement layers"));
         }
 
+        [Fact]
+        public void An_unreadable_file_stops_the_run_and_the_carpet_limit_counts_a_single_carpet_as_one()
+        {
+            TestData.ClearSettings();
+            string dir = TestData.NewFolder();
+            string one = TestData.Tec(dir, "1.TEC", "P1", 3000, 20);
+            string two = TestData.Tec(dir, "2.TEC", "P2", 2800, 18);
+            string bad = Path.Combine(dir, "3.TEC");
+            File.WriteAllText(bad, "no carpet");
+
+            Assert.True(MultiCarpet.Init(new System.Collections.Generic.List<string> { one, two, bad }));
+            Assert.NotEmpty(TestData.DismissingBoxes(() => Assert.False(MultiCarpet.ProzessFiles())));
+            Assert.False(Directory.Exists(Path.Combine(dir, "Red")));
+
+            File.Delete(bad);
+            RegMgr.WriteInt("IsTesting", 1);
+            RegMgr.WriteInt("MaxPcEle", 1);
+            Assert.True(MultiCarpet.Init(UtilB.Find_Tec_Pxml(dir)));
+            Assert.Single(TestData.DismissingBoxes(() => Assert.False(MultiCarpet.ProzessFiles()))); // nothing combined
+            Assert.Contains(Report(dir), l => l.Contains("Fail >> maximal 1 carpets"));
+            Assert.False(File.Exists(Path.Combine(dir, "Red", "1_P2.TEC")));
+        }
+
         [Theory]
         [InlineData("layer", "Different reinforcement layers")]
         [InlineData("weight", "combined weight would be")]

@@ -111,7 +111,10 @@ namespace LandaTro.Tests
             Assert.Equal(0, labels.CreatePdf(false));
             Assert.Equal(1, Pages(Path.Combine(dir, "a4.pdf")));
 
-            Assert.Single(TestData.DismissingBoxes(() => Assert.True(new LabelMaker(Path.Combine(dir, "no", "x.pdf")).IsFileError())));
+            LabelMaker broken = null;
+            Assert.Single(TestData.DismissingBoxes(() => broken = new LabelMaker(Path.Combine(dir, "no", "x.pdf"))));
+            Assert.True(broken.IsFileError());
+            broken.OverrideTexts("Name", null, null, null, null, null, null, null, null, null);
         }
 
         [Fact]
