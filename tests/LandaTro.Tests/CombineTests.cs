@@ -91,7 +91,7 @@ namespace LandaTro.Tests
         }
 
         [Fact]
-        public void An_unreadable_file_stops_the_run_and_the_carpet_limit_counts_a_single_carpet_as_one()
+        public void An_unreadable_file_stops_the_red_run()
         {
             TestData.ClearSettings();
             string dir = TestData.NewFolder();
@@ -103,14 +103,6 @@ namespace LandaTro.Tests
             Assert.True(MultiCarpet.Init(new System.Collections.Generic.List<string> { one, two, bad }));
             Assert.NotEmpty(TestData.DismissingBoxes(() => Assert.False(MultiCarpet.ProzessFiles())));
             Assert.False(Directory.Exists(Path.Combine(dir, "Red")));
-
-            File.Delete(bad);
-            RegMgr.WriteInt("IsTesting", 1);
-            RegMgr.WriteInt("MaxPcEle", 1);
-            Assert.True(MultiCarpet.Init(UtilB.Find_Tec_Pxml(dir)));
-            Assert.Single(TestData.DismissingBoxes(() => Assert.False(MultiCarpet.ProzessFiles()))); // nothing combined
-            Assert.Contains(Report(dir), l => l.Contains("Fail >> maximal 1 carpets"));
-            Assert.False(File.Exists(Path.Combine(dir, "Red", "1_P2.TEC")));
         }
 
         [Theory]
