@@ -101,7 +101,11 @@ namespace GEOM
         public static List<Vector> OffsetedPts(this Svg.SvgPath pth, float offsetdist)
             {
             List<Vector> npth = new List<Vector>();
-            for (int i = 0; i < pth.numVerts(); i++) if (pth.NthPt(i) != null) npth.Add(pth.NthPt(i));
+            for (int i = 0; i < pth.numVerts(); i++)
+                {
+                Vector pt = pth.NthPt(i);
+                if (pt != null) npth.Add(pt);
+                }
             return OffsetedPts(npth, offsetdist);
             }
 
@@ -606,7 +610,7 @@ namespace GEOM
             SvgArcSegment segment =
                         new SvgArcSegment(
                             BD_lastpt.toPF(),
-                            (float)Crad, (float)archeight, (float)((pt - BD_lastpt).angle() * 180 / Math.PI),
+                            (float)Crad, (float)archeight, angH.Deg((pt - BD_lastpt).angle()),
                             arc,
                             negsweep ? SvgArcSweep.Negative : SvgArcSweep.Positive,
                            pt.toPF());
