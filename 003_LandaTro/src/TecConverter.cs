@@ -55,28 +55,35 @@ namespace LandaTro
 
             }
             if (mmf == null) return 0;
-            var acc = mmf.CreateViewAccessor();
-            int offset = 0;
-            char numtecs = acc.ReadChar(offset);
-            // Each char read is two bytes, so the offset advances by 2.
-            offset += 2;
-            for (int i = 0; i < numtecs; i++)
+            MemoryMappedViewAccessor acc = null;
+            try
             {
-                char numchars = acc.ReadChar(offset);
+                acc = mmf.CreateViewAccessor();
+                int offset = 0;
+                char numtecs = acc.ReadChar(offset);
+                // Each char read is two bytes, so the offset advances by 2.
                 offset += 2;
-                string tecpath = "";
-                for (int j = 0; j < numchars; j++)
+                for (int i = 0; i < numtecs; i++)
                 {
-                    char achar = acc.ReadChar(offset);
+                    char numchars = acc.ReadChar(offset);
                     offset += 2;
-                    tecpath += achar;
+                    string tecpath = "";
+                    for (int j = 0; j < numchars; j++)
+                    {
+                        char achar = acc.ReadChar(offset);
+                        offset += 2;
+                        tecpath += achar;
+                    }
+                    ConvertOne(tecpath);
                 }
-                ConvertOne(tecpath);
+                return numtecs;
             }
-            acc.Dispose();
-            mmf.Dispose();
-
-            return numtecs;
+            finally
+            {
+                // Also reached when a conversion throws.
+                acc?.Dispose();
+                mmf.Dispose();
+            }
         }
 
     }
