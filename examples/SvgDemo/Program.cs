@@ -31,6 +31,7 @@ class Program
 
         drawing.Write(args[0]);
         Console.WriteLine("wrote {0}: {1} elements", args[0], drawing.Children.Count);
+        drawing.Dispose();
         return 0;
     }
 }

@@ -18,7 +18,7 @@ namespace SVGCREA
   /// Drawing surface that maps model coordinates into SVG output coordinates through a scale and
   /// origin. It also keeps the running state for chained dimension rows and columns.
   /// </summary>
-  public class SvgRenderRect: SvgDocument
+  public class SvgRenderRect: SvgDocument, IDisposable
   {
     /// <summary>
     /// A small bitmap and its Graphics exist only to measure text. Nothing is drawn on them.
@@ -95,6 +95,14 @@ namespace SVGCREA
       // With isnull true a default font is set. Otherwise dummyFont stays null until SetFont or
       // InitandActivate is called.
       constru(isnull);
+    }
+    /// <summary>
+    /// Releases the measuring bitmap and its Graphics. Text can no longer be measured afterwards.
+    /// </summary>
+    public void Dispose()
+    {
+      dummyG?.Dispose();
+      dummyImg?.Dispose();
     }
     public void constru(bool isnull = false)
     {
