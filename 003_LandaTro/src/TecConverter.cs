@@ -25,7 +25,9 @@ namespace LandaTro
             pxmlpath += "pxml";
 
             Carpet cp = new Carpet();
-            cp.ReadTec(tecpath);
+            // An unreadable file is left out, so no pxml is written or listed for it.
+            if (!cp.ReadTec(tecpath))
+                return;
             cp.BuildTecBands();
             cp.CalcOtherBandOffset();
             cp.RecalcBands(false);

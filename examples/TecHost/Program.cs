@@ -40,7 +40,8 @@ class Program
             Console.WriteLine(converted);
             foreach (string file in TecConverter.files)
                 Console.WriteLine(file);
-            return converted == args.Length ? 0 : 1;
+            // An unreadable .tec is left out of TecConverter.files.
+            return TecConverter.files.Count == 2 * args.Length ? 0 : 1;
         }
     }
 }

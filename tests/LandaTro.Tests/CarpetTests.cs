@@ -143,19 +143,23 @@ namespace LandaTro.Tests
 
             string dir = TestData.NewFolder();
             string tec = TestData.Tec(dir, "H1.TEC", "P1", 2000, 4);
-            using (var block = MemoryMappedFile.CreateNew("MMFTEC1", 2 + 2 + 2 * tec.Length))
+            // An unreadable file beside it keeps its earlier pxml and is not listed.
+            string bad = TestData.Tec(dir, "H2.TEC", "P2", 2000, 4);
+            File.AppendAllText(bad, "no bar\r\n");
+            File.WriteAllText(Path.Combine(dir, "H2.pxml"), "earlier");
+            string list = (char)2 + "" + (char)tec.Length + tec + (char)bad.Length + bad;
+            using (var block = MemoryMappedFile.CreateNew("MMFTEC1", 2 * list.Length))
             {
                 using (var acc = block.CreateViewAccessor())
                 {
-                    acc.Write(0, (char)1);
-                    acc.Write(2, (char)tec.Length);
-                    for (int i = 0; i < tec.Length; i++)
-                        acc.Write(4 + 2 * i, tec[i]);
+                    for (int i = 0; i < list.Length; i++)
+                        acc.Write(2 * i, list[i]);
                 }
-                Assert.Equal(1, TecConverter.ConvertAll());
+                Assert.Equal(2, TecConverter.ConvertAll());
             }
             Assert.Equal(new[] { tec, Path.Combine(dir, "H1.pxml") }, TecConverter.files);
             Assert.True(File.Exists(Path.Combine(dir, "H1.pxml")));
+            Assert.Equal("earlier", File.ReadAllText(Path.Combine(dir, "H2.pxml")));
         }
 
         [Fact]
