@@ -75,9 +75,9 @@ namespace LandaTro
         {
             // User pictures (logos) come from the path set by SetLogoPath, type pictures always
             // from the program folder. A missing file draws nothing and returns false.
-            String logouser = isuserpic ? logopath : Application.StartupPath;
-            logouser += "\\";
-            String fn = logouser + filename;
+            String folder = isuserpic ? logopath : Application.StartupPath;
+            folder += "\\";
+            String fn = folder + filename;
             if (!System.IO.File.Exists(fn))
                 return false;
             PdfImage img = new PdfImage(docu);
@@ -93,8 +93,8 @@ namespace LandaTro
             double hei = ToPt(heinmm);
             // Width follows from the requested height with the image aspect kept: 26 mm (about
             // 73.7 pt) on a 200 x 100 pixel image gives about 147.4 pt.
-            double hetowi = (double)img.HeightPix / (double)img.WidthPix;
-            double width = hei / hetowi;
+            double heightToWidth = (double)img.HeightPix / img.WidthPix;
+            double width = hei / heightToWidth;
             double xpos;
             // An x of 0 centres the picture horizontally on the 105 mm width; otherwise x is
             // millimetres from the left edge. y is millimetres from the bottom edge.
@@ -108,7 +108,7 @@ namespace LandaTro
                 conti.Translate(ToPt(x), ToPt(y));
             }
 
-            PdfRectangle imgRect = img.ImageSizePosition(width, hetowi * width, System.Drawing.ContentAlignment.MiddleCenter);
+            PdfRectangle imgRect = img.ImageSizePosition(width, heightToWidth * width, System.Drawing.ContentAlignment.MiddleCenter);
             conti.DrawImage(img, imgRect.Left, imgRect.Bottom, imgRect.Width, imgRect.Height);
 
             conti.RestoreGraphicsState();
@@ -200,7 +200,6 @@ namespace LandaTro
             // upwards from the bottom edge.
             PointD xyl = new PointD(ToPt(105), ToPt(148.5));
             PointD xyb = new PointD(ToPt(105), ToPt(0));
-            PointD xyr = new PointD(ToPt(0), ToPt(148.5));
             PointD xyt = new PointD(ToPt(0), ToPt(0));
 
             PdfPage page = new PdfPage(docu, xyl.X, xyl.Y);
@@ -215,51 +214,50 @@ namespace LandaTro
             if (altTxFact == 0)
                 altTxFact = 100;
             double hei = 30;
-            double txfoact = ToPt(50);
+            double textX = ToPt(50);
             double midx = xyl.X / 2;
             //          HerstellerKurztext 
-            txfoact = ToPt(40);
+            textX = ToPt(40);
             //          Herstellertext
-            txfoact = ToPt(30);
+            textX = ToPt(30);
             //          Standardtexte Alle Texte
-            double x1 = 15;
+            double fontSize = 15;
 
-            double from12mmright = 5;
+            double lineStep = 5;
             double top = 110.0;
-            double top2 = top - from12mmright;
-            double top3 = top2 - from12mmright;
+            double top2 = top - lineStep;
+            double top3 = top2 - lineStep;
             double top4 = 92;
-            double top5 = top4 - from12mmright;
+            double top5 = top4 - lineStep;
 
-            String tela = tx[3] == null ? carp.alleAddr[0].Tel : tx[3];
-            String fala = tx[4] == null ? carp.alleAddr[0].Fax : tx[4];
+            String phone = tx[3] == null ? carp.alleAddr[0].Tel : tx[3];
+            String fax = tx[4] == null ? carp.alleAddr[0].Fax : tx[4];
             // The font size of the manufacturer name is scaled by Tx1Fact percent, so 150 turns 15
             // pt into 22.5 pt. The address lines sit 30 mm from the left at 110, 105, 100, 92 and
             // 87 mm above the bottom edge.
-            cont.DrawText(NormalFont, x1 * altTxFact / 100, txfoact, ToPt(top), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[0] == null ? carp.alleAddr[0].Name1 + " " + carp.alleAddr[0].Name2 : tx[0]);
-            cont.DrawText(NormalFont, x1, txfoact, ToPt(top2), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[1] == null ? carp.alleAddr[0].Strasse : tx[1]);
-            cont.DrawText(NormalFont, x1, txfoact, ToPt(top3), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[2] == null ? carp.alleAddr[0].PLZAndOrt : tx[2]);
-            if (tela != "") cont.DrawText(NormalFont, x1, txfoact, ToPt(top4), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Fon:" + tela);
-            if (fala != "") cont.DrawText(NormalFont, x1, txfoact, ToPt(top5), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Fax:" + fala);
+            cont.DrawText(NormalFont, fontSize * altTxFact / 100, textX, ToPt(top), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[0] == null ? carp.alleAddr[0].Name1 + " " + carp.alleAddr[0].Name2 : tx[0]);
+            cont.DrawText(NormalFont, fontSize, textX, ToPt(top2), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[1] == null ? carp.alleAddr[0].Strasse : tx[1]);
+            cont.DrawText(NormalFont, fontSize, textX, ToPt(top3), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[2] == null ? carp.alleAddr[0].PLZAndOrt : tx[2]);
+            if (phone != "") cont.DrawText(NormalFont, fontSize, textX, ToPt(top4), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Fon:" + phone);
+            if (fax != "") cont.DrawText(NormalFont, fontSize, textX, ToPt(top5), TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Fax:" + fax);
 
             // Titel rechts
-            double titsi = 20;
+            double titleSize = 20;
 
-            double top7 = 8; // vom unterem Rand
+            double titleStep = 8; // vom unterem Rand
             double posy1 = 75;
-            double posy2 = posy1 - top7;
-            double posy3 = posy2 - top7;
+            double posy2 = posy1 - titleStep;
 
             String fulltext = (tx[5] == null ? carp.BtData.ProjNr : tx[5]) + " ";
             fulltext += tx[9] == null ? carp.BtData.ProjBez : tx[9];
             PdfFont font = NormalFont;
             // Shrinks the title font for long texts: a 51-character title gives 27/54 = 0.5, so 20
             // pt becomes 10 pt. Texts up to 24 characters keep full size.
-            double fomu = Math.Min(1, (double)27 / (fulltext.Length + 3));
+            double titleScale = Math.Min(1, (double)27 / (fulltext.Length + 3));
 
             double lastx = midx + ToPt(4);
-            cont.DrawText(font, titsi * fomu, lastx, ToPt(posy1), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, fulltext);
-            cont.DrawText(font, titsi, lastx, ToPt(posy2), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[8] == null ? carp.BtData.Component_pxml : tx[8]);
+            cont.DrawText(font, titleSize * titleScale, lastx, ToPt(posy1), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, fulltext);
+            cont.DrawText(font, titleSize, lastx, ToPt(posy2), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, tx[8] == null ? carp.BtData.Component_pxml : tx[8]);
 
             // Colorvektor daneben und Lage auf 2 OK
             // Farbe schon gesetzt 156 157 159
@@ -286,41 +284,41 @@ namespace LandaTro
             }
 
             // Text in der Mitte
-            double bottach = 48;
-            cont.DrawText(BoldFont, hei, xyl.X / 2, ToPt(bottach), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, carp.Nr);
+            double numberY = 48;
+            cont.DrawText(BoldFont, hei, xyl.X / 2, ToPt(numberY), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, carp.Nr);
 
-            String masi = XL.T("L/B");
+            String sizeText = XL.T("L/B");
             // Rounds half up for positive weights: 412.5 kg prints as 413.
-            int wehi = (int)(carp.Weight + 0.5);
-            masi = masi + ":" + String.Format("{0}/{1} mm {2} kg", carp.Width_i, carp.Length_i, wehi);
+            int roundedKg = (int)(carp.Weight + 0.5);
+            sizeText = sizeText + ":" + String.Format("{0}/{1} mm {2} kg", carp.Width_i, carp.Length_i, roundedKg);
 
             // The size line sits 10 mm below the carpet number, at 38 mm.
-            cont.DrawText(font, x1, midx, ToPt(bottach - top7 - 2), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, masi);
+            cont.DrawText(font, fontSize, midx, ToPt(numberY - titleStep - 2), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, sizeText);
 
             // Plattenholz Bild oben links
             // 1:1.4  40/56-> 30*10/7 = 42.857
-            int amva = 26;
-            String bamtype = "MelmeRen_int2.jpg";
+            int pictureHeight = 26;
+            String typePicture = "MelmeRen_int2.jpg";
             // Type names are compared exactly and case-sensitively; any other value gets the
             // default picture at 26 mm height.
             if (carp.MelmerenType == "RED")
             {
-                bamtype = "MelmeRen-RED.jpg";
-                amva = 22;
+                typePicture = "MelmeRen-RED.jpg";
+                pictureHeight = 22;
             }
             else if (carp.MelmerenType == "Wall Plate" || carp.MelmerenType == "Wand" || carp.MelmerenType == "Wall")
             {
 
-                bamtype = "melmeren wall2.jpg";
-                amva = 20;
+                typePicture = "melmeren wall2.jpg";
+                pictureHeight = 20;
             }
             else if (carp.MelmerenType == "MELMEREN DYN" || carp.MelmerenType == "DYN")
             {
 
-                bamtype = "MELMEREN DYN.jpg";
-                amva = 23;
+                typePicture = "MELMEREN DYN.jpg";
+                pictureHeight = 23;
             }
-            InsPicture(false, bamtype, docu, cont, amva, 5, 0);
+            InsPicture(false, typePicture, docu, cont, pictureHeight, 5, 0);
             PdfImage qr = DoQr(carp);
             if (qr != null)
                 cont.DrawImage(qr, ToPt(75), ToPt(0), ToPt(26));
@@ -366,7 +364,7 @@ namespace LandaTro
             cont2.DrawText(BoldFont, hei, xyl.X / 2, ToPt(28), TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, carp.Nr);
 
             // Plattenholz Bild oben links. Nur wegen Rotation !
-            InsPicture(false, bamtype, docu, cont2, 20, 0, 7);
+            InsPicture(false, typePicture, docu, cont2, 20, 0, 7);
 
             return 0;
 
@@ -389,11 +387,10 @@ namespace LandaTro
             carp.ReadXMLorTEC(tecpath);
 
 
-            double mmwi47 = 210;
-            double mmhi = 297;
-            PointD xyl = new PointD(ToPt(mmwi47), ToPt(mmhi));
-            PointD xyb = new PointD(ToPt(mmwi47), ToPt(0));
-            PointD xyr = new PointD(ToPt(0), ToPt(74));
+            double pageWidth = 210;
+            double pageHeight = 297;
+            PointD xyl = new PointD(ToPt(pageWidth), ToPt(pageHeight));
+            PointD xyb = new PointD(ToPt(pageWidth), ToPt(0));
             PointD xyt = new PointD(ToPt(0), ToPt(0));
 
             PdfPage page;
@@ -418,34 +415,32 @@ namespace LandaTro
             int altTxFact = RegMgr.ReadInt("Tx1Fact", 100);
             if (altTxFact == 0)
                 altTxFact = 100;
-            double txfoact = ToPt(50);
+            double textX = ToPt(50);
             double midx = xyl.X / 2;
             //          HerstellerKurztext 
-            txfoact = ToPt(40);
+            textX = ToPt(40);
             //          Herstellertext
-            txfoact = ToPt(30);
+            textX = ToPt(30);
             //          Standardtexte Alle Texte
-            double x1 = 15;
+            double fontSize = 15;
 
-            double from12mmright = 5;
+            double lineStep = 5;
             double top = 110.0;
-            double top2 = top - from12mmright;
-            double top4 = 92;
+            double top2 = top - lineStep;
 
-            String tela = tx[3] == null ? carp.alleAddr[0].Tel : tx[3];
-            String fala = tx[4] == null ? carp.alleAddr[0].Fax : tx[4];
+            String phone = tx[3] == null ? carp.alleAddr[0].Tel : tx[3];
+            String fax = tx[4] == null ? carp.alleAddr[0].Fax : tx[4];
 
-            double top7 = 8; // vom unterem Rand
+            double titleStep = 8; // vom unterem Rand
             double posy1 = 75;
-            double posy2 = posy1 - top7;
-            double posy3 = posy2 - top7;
+            double posy2 = posy1 - titleStep;
 
             String projstr = tx[5] == null ? carp.BtData.ProjNr : tx[5]; ;
             String fulltext = (tx[5] == null ? carp.BtData.ProjNr : tx[5]) + " ";
             fulltext += tx[9] == null ? carp.BtData.ProjBez : tx[9];
             String jobnummer = tx[9] == null ? carp.BtData.ProjBez : tx[9];
             PdfFont font = NormalFont;
-            double fomu = Math.Min(1, (double)27 / (fulltext.Length + 3));
+            double titleScale = Math.Min(1, (double)27 / (fulltext.Length + 3));
 
             double lastx = midx + ToPt(4);
             // Colorvektor daneben und Lage auf 2 OK
@@ -488,40 +483,40 @@ namespace LandaTro
             // Layout eTalvozoTxt repeats order and project text at 130 mm from the left.
             if (whichlayout == eLayout.eTalvozoTxt)
             {
-                double xof = 130;
-                Ext.DrawTextT(cont, NormalFont, 10, xof, to1, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Auftrag", false);
-                Ext.DrawTextT(cont, BoldFont, 12, xof, 52 - 15 + yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, projstr, false);
-                Ext.DrawTextT(cont, BoldFont, 12, xof, 52 - 26 + yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, jobnummer, false);
+                double repeatX = 130;
+                Ext.DrawTextT(cont, NormalFont, 10, repeatX, to1, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Auftrag", false);
+                Ext.DrawTextT(cont, BoldFont, 12, repeatX, 52 - 15 + yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, projstr, false);
+                Ext.DrawTextT(cont, BoldFont, 12, repeatX, 52 - 26 + yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, jobnummer, false);
             }
 
             // Textauswahl im Bild ____________________________
             Ext.DrawTextT(cont, BoldFont, 22, 166, 8 + yOffset, TextJustify.Center, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, carp.Nr, false);
 
-            String masi = XL.T("L/B");
-            int wehi = (int)(carp.Weight + 0.5);
+            String sizeText = XL.T("L/B");
+            int roundedKg = (int)(carp.Weight + 0.5);
             // The A4 label prints the weight on its own line below the size, so it is left out of
             // this text.
-            masi = masi + ":" + String.Format("{0}/{1} mm", carp.Width_i, carp.Length_i);
+            sizeText = sizeText + ":" + String.Format("{0}/{1} mm", carp.Width_i, carp.Length_i);
 
-            double xmid27 = 22;
-            double ymid28 = xmid27 + 5;
-            Ext.DrawTextT(cont, font, x1, xmid27, ymid28+yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, masi, false);
-            Ext.DrawTextT(cont, font, x1, xmid27, ymid28 - 8 + yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Gewicht: " + wehi.ToString() + " kg", false);
+            double sizeX = 22;
+            double sizeY = sizeX + 5;
+            Ext.DrawTextT(cont, font, fontSize, sizeX, sizeY+yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, sizeText, false);
+            Ext.DrawTextT(cont, font, fontSize, sizeX, sizeY - 8 + yOffset, TextJustify.Left, 0, System.Drawing.Color.Black, System.Drawing.Color.Black, "Gewicht: " + roundedKg.ToString() + " kg", false);
 
             // Bilder ____________________________
             // Plattenholz Bild oben links
             // 1:1.4  40/56-> 30*10/7 = 42.857
-            String bamtype = "MelmeRen_int2.jpg";
+            String typePicture = "MelmeRen_int2.jpg";
             if (carp.MelmerenType == "RED")
-                bamtype = "MelmeRen-RED.jpg";
+                typePicture = "MelmeRen-RED.jpg";
             else if (carp.MelmerenType == "Wall Plate" || carp.MelmerenType == "Wand" || carp.MelmerenType == "Wall")
-                bamtype = "melmeren wall2.jpg";
+                typePicture = "melmeren wall2.jpg";
             else if (carp.MelmerenType == "MELMEREN DYN" || carp.MelmerenType == "DYN")
-                bamtype = "MELMEREN DYN.jpg";
+                typePicture = "MELMEREN DYN.jpg";
             // The type picture is placed twice, at 78 and 145 mm, each 17 mm high, both shifted
             // into this label's strip.
-            InsPicture(false, bamtype, docu, cont, 17, 78, 51 + yOffset);
-            InsPicture(false, bamtype, docu, cont, 17, 145, 51 + yOffset);
+            InsPicture(false, typePicture, docu, cont, 17, 78, 51 + yOffset);
+            InsPicture(false, typePicture, docu, cont, 17, 145, 51 + yOffset);
 
             // QR Code
             PdfImage qr = DoQr(carp);

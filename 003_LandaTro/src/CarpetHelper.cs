@@ -1,0 +1,9 @@
+namespace LandaTro
+{
+  /// <summary>
+  /// Holds no members.
+  /// </summary>
+  internal class CarpetHelper
+  {
+  }
+}
