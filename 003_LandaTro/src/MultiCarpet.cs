@@ -75,8 +75,8 @@ namespace LandaTro
                 }
                 else
                 {
-                    CarpFile ecf = new CarpFile(cf);
-                    AllFiles.Add(ecf);
+                    CarpFile carpFile = new CarpFile(cf);
+                    AllFiles.Add(carpFile);
                 }
             }
 
@@ -119,20 +119,20 @@ namespace LandaTro
 
         private static int TolerancebyCover = 10;
 
-        private static string CombineError(Carpet inner_Bot, Carpet outher_Top, double maxlen, int maxkgm, int maxpc, int maxelepc)
+        private static string CombineError(Carpet inner_Bot, Carpet outer_Top, double maxlen, int maxkgm, int maxpc, int maxelepc)
         {
 
-            if (inner_Bot.LageIndex() != outher_Top.LageIndex())
-                return string.Format("Different reinforcement layers", new object[0]);
-            double wt = inner_Bot.Weight + outher_Top.Weight;
+            if (inner_Bot.LageIndex() != outer_Top.LageIndex())
+                return "Different reinforcement layers";
+            double wt = inner_Bot.Weight + outer_Top.Weight;
             // Adds 300 to the combined length before dividing by 1000, so the integer division
             // gives whole metres with a 300 mm allowance, e.g. 24800 + 24900 + 300 = 50000 gives
             // 50.
-            int ln = (inner_Bot.Length_i + outher_Top.Length_i + 300) / 1000;
-            int pc = inner_Bot.Bars.Count + outher_Top.Bars.Count;
+            int ln = (inner_Bot.Length_i + outer_Top.Length_i + 300) / 1000;
+            int pc = inner_Bot.Bars.Count + outer_Top.Bars.Count;
 
             int top_unit_flanke;
-            outher_Top.FirstRowMaxLen(out top_unit_flanke);
+            outer_Top.FirstRowMaxLen(out top_unit_flanke);
 
             int iw = inner_Bot.Width_i;
             int cv = 1;
@@ -140,11 +140,11 @@ namespace LandaTro
 
             // The outer carpet may already be a multi-carpet, so its SubCarps count is the number
             // of carpets nested so far; a single carpet has none and counts as one.
-            if (Math.Max(outher_Top.SubCarps.Count, 1) >= maxelepc)
+            if (Math.Max(outer_Top.SubCarps.Count, 1) >= maxelepc)
                 return string.Format("maximal {0} carpets in multicarpet  ", maxelepc);
             // Weight per metre is taken over the outer carpet's width only, e.g. 600 kg over a
             // width of 8000 mm gives 75 kg/m.
-            double kgm = wt * 1000.0 / outher_Top.Width_i;
+            double kgm = wt * 1000.0 / outer_Top.Width_i;
             if (kgm > maxkgm)
                 return string.Format("combined weight would be {0:0} kg/m (max is {1} kg/m)", kgm, maxkgm);
             if (ln > maxlen)
@@ -152,7 +152,7 @@ namespace LandaTro
             if (pc > maxpc)
                 return string.Format("combined bar count would be {0}", pc);
 
-            Stab3d outer_range = outher_Top.AppendingRange();
+            Stab3d outer_range = outer_Top.AppendingRange();
             // Offset of the inner carpet's start from the start of the range where the outer
             // carpet can take it; a negative value means the inner carpet starts before that
             // range.
@@ -173,11 +173,11 @@ namespace LandaTro
             // range; the second check below tests the width alone.
             if (inner_Bot.Width_i + leftbandstart - TolerancebyCover > outer_range.Len)
                 return string.Format("Relevant range for carpet {0} from: X={1}..{2} len = {3} inner width: {4} + ({5}) Inner carpet must be smaller than outher!",
-                    outher_Top.CombiPosTxt(), outer_range.QuerMas, outer_range.QuerMas + outer_range.Len, outer_range.Len, inner_Bot.Width_i, leftbandstart);
+                    outer_Top.CombiPosTxt(), outer_range.QuerMas, outer_range.QuerMas + outer_range.Len, outer_range.Len, inner_Bot.Width_i, leftbandstart);
 
             if (inner_Bot.Width_i - TolerancebyCover > outer_range.Len)
                 return string.Format("Relevant range for carpet {0} from: X={1}..{2} len = {3} inner width: {4}",
-                    outher_Top.CombiPosTxt(), outer_range.QuerMas, outer_range.QuerMas + outer_range.Len, outer_range.Len, inner_Bot.Width_i);
+                    outer_Top.CombiPosTxt(), outer_range.QuerMas, outer_range.QuerMas + outer_range.Len, outer_range.Len, inner_Bot.Width_i);
             
             return null;
         }
@@ -276,8 +276,8 @@ namespace LandaTro
             }
 
             // upper_outer holds the growing multi-carpet. On a failed combine it is handed to
-            // failoffrom for writing and the failed inner carpet becomes the new outer one.
-            Carpet failoffrom = null,
+            // finishedChain for writing and the failed inner carpet becomes the new outer one.
+            Carpet finishedChain = null,
                    upper_outer = FindEle(poslist[0]);
 
             string subpostfix = "";
@@ -286,29 +286,29 @@ namespace LandaTro
 
             for (int np = 1; np < poslist.Count; np++)//all carpet numbers
             {
-                Carpet lower_outer = FindEle(poslist[np]);
-                string text = string.Format("Try to combine {0}(topmost/outher) with {1}(bottom/inner)...", upper_outer.CombiPosTxt(), lower_outer.PosInt());
+                Carpet lower_inner = FindEle(poslist[np]);
+                string text = string.Format("Try to combine {0}(topmost/outher) with {1}(bottom/inner)...", upper_outer.CombiPosTxt(), lower_inner.PosInt());
 
                 // The later carpet in position order is always tried as the inner (bottom) carpet
                 // of the current outer (top) one.
-                string error = CombineError(lower_outer, upper_outer, maxlen, maxkgm, maxpc, maxelepc);
+                string error = CombineError(lower_inner, upper_outer, maxlen, maxkgm, maxpc, maxelepc);
 
                 {
                     Carpet newele = null;
                     if (error != null)
                     {
                         text += string.Format(" Fail >> {0}", error);
-                        failoffrom = upper_outer;
-                        upper_outer = lower_outer;
+                        finishedChain = upper_outer;
+                        upper_outer = lower_inner;
                     }
                     else
                     {
                         text += " is possible ";
                         IsPosPossible = true;
-                        newele = CombineCarpets(lower_outer, upper_outer, tmppath);
+                        newele = CombineCarpets(lower_inner, upper_outer, tmppath);
                         // The suffix collects the position text of every carpet nested since the
                         // last write, and it becomes part of the output file name.
-                        subpostfix += "_" + lower_outer.PosTxt();
+                        subpostfix += "_" + lower_inner.PosTxt();
                         upper_outer.GetRedFilewPath(subpostfix, false);
 
                         CarpFile newcpup, newcplow;
@@ -327,7 +327,7 @@ namespace LandaTro
                         }
 
 
-                        ifc = lower_outer.indexToList;
+                        ifc = lower_inner.indexToList;
                         if (ifc != -1)
                         {
                             newcplow = AllFiles[ifc];
@@ -344,16 +344,16 @@ namespace LandaTro
                     sw.WriteLine(text);
                     // The finished chain is written as soon as a combine fails. Its files are then
                     // pointed to the new output, and the suffix is reset for the next chain.
-                    if (failoffrom != null)
+                    if (finishedChain != null)
                     {
-                        string angofile = failoffrom.WriteAsRed(subpostfix);
-                        sw.WriteLine("Write {0} to file {1} Integrated elements: {2}", failoffrom.CombiPosTxt(), angofile, newfiles.Count);
+                        string redFile = finishedChain.WriteAsRed(subpostfix);
+                        sw.WriteLine("Write {0} to file {1} Integrated elements: {2}", finishedChain.CombiPosTxt(), redFile, newfiles.Count);
 
                         foreach (CarpFile newkcp in newfiles)
-                            newkcp.SetRedPath(failoffrom.GetRedFilewPath(subpostfix, false));
+                            newkcp.SetRedPath(finishedChain.GetRedFilewPath(subpostfix, false));
                         newfiles.Clear();
 
-                        failoffrom = null;
+                        finishedChain = null;
                         subpostfix = "";
                     }
                 }
@@ -399,7 +399,7 @@ namespace LandaTro
                         }
                         catch (Exception e)
                         {
-                            text = string.Format(XL.T("Ordner lässt sich nicht löschen!"), new object[0]);
+                            text = XL.T("Ordner lässt sich nicht löschen!");
                             text += e.Message;
                             MessageBox.Show(text);
                         }
@@ -421,14 +421,14 @@ namespace LandaTro
         }
 
         #region CarpetFunctions
-        private static Carpet CombineCarpets(Carpet inner,Carpet outher, string filerpath)
+        private static Carpet CombineCarpets(Carpet inner,Carpet outer, string filerpath)
         {
-            Carpet res = new Carpet(inner, outher, filerpath);
+            Carpet res = new Carpet(inner, outer, filerpath);
             // The outer bars are placed 300 mm after the last inner bar offset, the same allowance
             // used in the length check.
-            int xbo = inner.Bars.Last().Offset + 300;
-            int shift_rm_o = outher.GetXBaseValue() - inner.GetXBaseValue();
-            Stab3d outer_range = outher.AppendingRange();
+            int outerOffset = inner.Bars.Last().Offset + 300;
+            int shift_rm_o = outer.GetXBaseValue() - inner.GetXBaseValue();
+            Stab3d outer_range = outer.AppendingRange();
 
             
             int leftbandstart = inner.GetXBaseValue() - outer_range.QuerMas;
@@ -471,12 +471,12 @@ namespace LandaTro
                 if (inner_stab.QuerMas < 0)
                     MsgBox.ShowF("Error negative quermass!");
             }
-            foreach (Stab3d outher_stab in outher.Bars)
+            foreach (Stab3d outer_stab in outer.Bars)
             {
-                Stab3d newstav = new Stab3d(outher_stab);
-                newstav.Offset += xbo;
-                newstav.QuerMas += shift_rm_o;
-                res.Bars.Add(newstav);
+                Stab3d newBar = new Stab3d(outer_stab);
+                newBar.Offset += outerOffset;
+                newBar.QuerMas += shift_rm_o;
+                res.Bars.Add(newBar);
             }
 
             // A fresh combine records the inner carpet as its first sub-carpet. The outer carpet's
@@ -489,15 +489,15 @@ namespace LandaTro
                 res.SubCarps.Add(newsc);
             }
             int ib1 = inner.Bars.Count;
-            if (outher.SubCarps.Count == 0)
+            if (outer.SubCarps.Count == 0)
             {
-                SubCarpet newsc = new SubCarpet(res, outher);
+                SubCarpet newsc = new SubCarpet(res, outer);
                 newsc.SetFirstIndex(ib1);
                 res.SubCarps.Add(newsc);
             }
             else
             {
-                foreach (SubCarpet sc in outher.SubCarps)
+                foreach (SubCarpet sc in outer.SubCarps)
                 {
                     SubCarpet newsc = new SubCarpet(res, sc);
                     newsc.AddFirstIndex(ib1);
@@ -509,8 +509,7 @@ namespace LandaTro
             res.RecalcBands(false);
             // The weight is rounded to a whole kilogram after the bands are recalculated, so the
             // next weight check uses the combined total.
-            int w1 = (int)(res.BarMass + res.BandMass_pxml + res.SpiralMass_pxml+0.5);
-            res.Weight = w1;
+            res.Weight = (int)(res.BarMass + res.BandMass_pxml + res.SpiralMass_pxml+0.5);
 
             return res;
         }
