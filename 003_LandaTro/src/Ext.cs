@@ -10,8 +10,7 @@ namespace LandaTro
         /// </summary>
         static double ToPt(double mmval)
         {
-            double ptval = mmval / 0.352777778;
-            return (ptval);
+            return mmval / 0.352777778;
         }
 
         /// <summary>
@@ -46,8 +45,7 @@ namespace LandaTro
         {
             if(debug)
             {
-                string thistext = "";
-                thistext = string.Format("{0}, {1} {2}", PosX, PosY, "QR");
+                string thistext = string.Format("{0}, {1} {2}", PosX, PosY, "QR");
                 double fsize = 8;
                 PdfFileWriter.PdfFont fnt = PdfFileWriter.PdfFont.CreatePdfFont(conti.Document, "Arial", System.Drawing.FontStyle.Regular, true);
                 conti.DrawText(fnt, fsize, ToPt(PosX), ToPt(PosY), TextJustify.Left, 0, System.Drawing.Color.Black,

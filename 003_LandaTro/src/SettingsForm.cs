@@ -16,17 +16,17 @@ namespace LandaTro
 		List<CheckBox> Cbs;
 		List<TextBox> Tbs;
 		List<ComboBox> Combos;
-		List<Label> Labis;
+		List<Label> Labels;
 		ComboBox LangCombo=null;
 
-		void FindCB(Control dg)
+		void FindControls(Control dg)
 		{
 			foreach (Control c in dg.Controls)
 			{
 				CheckBox cb = c as CheckBox;
 				TextBox tb = c as TextBox;
 				ComboBox combo = c as ComboBox;
-				Label labi = c as Label;
+				Label label = c as Label;
 				if (combo != null)
 				{
 					if(combo.Name== "LangIndex")
@@ -43,18 +43,18 @@ namespace LandaTro
 				{
 					Tbs.Add(tb);
 				}
-				if (labi != null)
+				if (label != null)
 				{
 					// Only labels tagged "s" are persisted; plain captions stay untranslated in
 					// the registry.
-					if (labi.Tag!=null && labi.Tag.ToString() == "s")
-						Labis.Add(labi);
+					if (label.Tag!=null && label.Tag.ToString() == "s")
+						Labels.Add(label);
 				}
 
 				// Recurses into containers, so controls inside panels and group boxes are
 				// collected too.
 				if (c.HasChildren)
-					FindCB(c);
+					FindControls(c);
 			}
 		}
 
@@ -75,11 +75,11 @@ namespace LandaTro
 			Cbs = new List<CheckBox>();
 			Tbs = new List<TextBox>();
 			Combos = new List<ComboBox>();
-			Labis = new List<Label>();
+			Labels = new List<Label>();
 
 			// Collect before translating so registry-restored text overwrites the translated
 			// defaults afterwards.
-			FindCB(this);
+			FindControls(this);
 			XL.Dlg(this);
 
 			if(LangCombo != null)
@@ -113,9 +113,9 @@ namespace LandaTro
 				else
 					SetString(tb);
 			}
-			foreach (Label labi in Labis)
+			foreach (Label label in Labels)
 			{
-				SetString(labi);
+				SetString(label);
 			}
 		}
 
@@ -132,7 +132,7 @@ namespace LandaTro
 			ctrlis.AddRange(Cbs);
 			ctrlis.AddRange(Tbs);
 			ctrlis.AddRange(Combos);
-			ctrlis.AddRange(Labis);
+			ctrlis.AddRange(Labels);
 			if (LangCombo != null)
 				ctrlis.Add(LangCombo);
 
@@ -167,10 +167,10 @@ namespace LandaTro
 						RegMgr.WriteStr(name, t.Text);
 				}
 
-				Label labi = cl as Label;
-				if (labi != null)
+				Label label = cl as Label;
+				if (label != null)
 				{
-					RegMgr.WriteStr(name, labi.Text);
+					RegMgr.WriteStr(name, label.Text);
 				}
 
 			}
@@ -225,7 +225,7 @@ namespace LandaTro
 
 			TextBox tb = ct as TextBox;
 			ComboBox combo = ct as ComboBox;
-			Label labi=ct as Label;
+			Label label=ct as Label;
 
 
 			if (tb!=null)
@@ -241,9 +241,9 @@ namespace LandaTro
 					combo.SelectedIndex = 0;  // letzter index hat nicht auf text gepasst?
 			}
 
-			if (labi != null)
+			if (label != null)
 			{
-				labi.Text = s;
+				label.Text = s;
 			}
 
 

@@ -1,9 +1,0 @@
-namespace LandaTro
-{
-  /// <summary>
-  /// Holds no members.
-  /// </summary>
-  internal class CarpetHelperr
-  {
-  }
-}
