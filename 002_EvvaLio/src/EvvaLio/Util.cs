@@ -285,13 +285,13 @@ namespace EvvaLio
                     exe = optionalpath + "\\" + exefile;
                     if (!File.Exists(exe))
                     {
-                        MsgBox.ShowF("Cannot find {0} neither at '{1}' nor at the given optional directory!", new object[] { exefile, Application.StartupPath });
+                        MsgBox.ShowF("Cannot find {0} neither at '{1}' nor at the given optional directory!", exefile, Application.StartupPath);
                         return false;
                     }
                 }
                 else
                 {
-                    MsgBox.ShowF("Cannot find {0} at {1}!", new object[] { exefile, Application.StartupPath });
+                    MsgBox.ShowF("Cannot find {0} at {1}!", exefile, Application.StartupPath);
                     return false;
                 }
             }

@@ -21,13 +21,13 @@ namespace GEOM {
 		public static double distanceTo(this Vector2 pf, Vector2 other) {
 			float dx = pf.X - other.X;
 			float dy = pf.Y - other.Y;
-			return (float)(Math.Sqrt((double)(dx * dx + dy * dy)));
+			return (float)(Math.Sqrt(dx * dx + dy * dy));
 		}
 
 		public static float distanceTo(this PointF pf, PointF other) {
 			float dx = pf.X - other.X;
 			float dy = pf.Y - other.Y;
-			return (float)(Math.Sqrt((double)(dx * dx + dy * dy)));
+			return (float)(Math.Sqrt(dx * dx + dy * dy));
 		}
 
 		/// <summary>
@@ -41,11 +41,11 @@ namespace GEOM {
 		}
 
 		public static PointF toPF(this Vector pf) {
-			return new PointF((float)pf.X, (float)pf.Y);
+			return new PointF(pf.X, pf.Y);
 		}
 
 		public static PointF toPF(this Vector2 pf) {
-			return new PointF((float)pf.X, (float)pf.Y);
+			return new PointF(pf.X, pf.Y);
 		}
 
 		public static Vector2 toVector2(this PointF pt) {
@@ -53,7 +53,7 @@ namespace GEOM {
 		}
 
 		public static Vector toV(this Vector2 pf) {
-			return new Vector((float)pf.X, (float)pf.Y);
+			return new Vector(pf.X, pf.Y);
 		}
 
 		/// <summary>
@@ -68,11 +68,11 @@ namespace GEOM {
 		}
 
 		public static PointF add(this PointF pf, Vector v) {
-			return new PointF(pf.X + (float)v.X, pf.Y + (float)v.Y);
+			return new PointF(pf.X + v.X, pf.Y + v.Y);
 		}
 
 		public static PointF add(this PointF pf, PointF v) {
-			return new PointF(pf.X + (float)v.X, pf.Y + (float)v.Y);
+			return new PointF(pf.X + v.X, pf.Y + v.Y);
 		}
 
 		public static PointF addY(this PointF pf, float deltaY) {

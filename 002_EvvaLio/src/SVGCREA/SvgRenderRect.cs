@@ -1123,7 +1123,7 @@ namespace SVGCREA
       worksize.Width *= sizemul;
       fontsiz = dummyFont.Size * sizemul;
       descentpixels = finfo.DescentPixels;
-      float desentPixelsCurrentscale = (fontsiz - descentpixels) * sizemul;
+      float descentPixelsCurrentscale = (fontsiz - descentpixels) * sizemul;
       return worksize;
     }
     /// <summary>
@@ -1131,7 +1131,7 @@ namespace SVGCREA
     /// measured pixel sizes apply directly. Mid shifts left by half the width, Top and Cen shift
     /// down by the ascent or half of it, and vergap lifts the text.
     /// </summary>
-    public SvgText Text(string content, PointF pt, eHorAlign horalign = eHorAlign.Left, eVerAlign veraling = eVerAlign.Bottom, float rotation_deg = 0, float vergap = 0, float sizemul = 1, bool needbox = false)
+    public SvgText Text(string content, PointF pt, eHorAlign horalign = eHorAlign.Left, eVerAlign veralign = eVerAlign.Bottom, float rotation_deg = 0, float vergap = 0, float sizemul = 1, bool needbox = false)
     {
       if (dummyFont == null)
       {
@@ -1140,7 +1140,7 @@ namespace SVGCREA
       }
       var worksize = dummyG.MeasureString(content, dummyFont, 1000, StringFormat.GenericTypographic);
       worksize.Width *= sizemul;
-      float desentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels) * sizemul;
+      float descentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels) * sizemul;
       
 
 
@@ -1150,7 +1150,6 @@ namespace SVGCREA
       txt.FontSize = dummyFont.Size * sizemul;
 
       Xform(ref pt);
-      bool noxf = false;
 
       txt.Text = content;
       var p1 = new Vector(pt.X, pt.Y);
@@ -1159,10 +1158,10 @@ namespace SVGCREA
         p2.X -= worksize.Width / 2;
       else if (horalign == eHorAlign.Right)
         p2.X -= worksize.Width;
-      if (veraling == eVerAlign.Cen)
-        p2.Y += desentPixelsCurrentscale / 2;
-      else if (veraling == eVerAlign.Top)
-        p2.Y += desentPixelsCurrentscale;
+      if (veralign == eVerAlign.Cen)
+        p2.Y += descentPixelsCurrentscale / 2;
+      else if (veralign == eVerAlign.Top)
+        p2.Y += descentPixelsCurrentscale;
 
       txt.X = new SvgUnitCollection { new SvgUnit(p1.X + p2.X) };
       txt.Y = new SvgUnitCollection { new SvgUnit(p1.Y + p2.Y ) };
@@ -1211,7 +1210,7 @@ namespace SVGCREA
       float sizemul = tx.FontSize.Value / dummyFont.Size*scalefact;
       var worksize = dummyG.MeasureString(str, dummyFont, 1000, StringFormat.GenericTypographic);
       worksize.Width *= sizemul;
-      float desentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels) * sizemul;
+      float descentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels) * sizemul;
       Vector shift = new Vector(tx.X[0], tx.Y[0]);
       string xform = string.Format("textbase {0} {1} {2} xforms {3} rotation {4} txt {5} sizemul {6}",
         shift.X, shift.Y,tx.Text,tx.Transforms.Count,rotation_deg,str,sizemul);
@@ -1229,7 +1228,7 @@ namespace SVGCREA
 
       float border = 3;
       float wid = worksize.Width + border+border;
-      float hei = desentPixelsCurrentscale+ border + border;
+      float hei = descentPixelsCurrentscale+ border + border;
       PointF pp1 = PointFext.add(PointFext.add(p1.toPF(), transrot*-border), transrotperp* -border);
       PointF pp2 = PointFext.add(pp1, transrot * wid);
       PointF pp3 = PointFext.add(pp2, transrotperp * hei);
@@ -1241,7 +1240,7 @@ namespace SVGCREA
     /// Unlike Text, the rotated offset is folded into X/Y and the rotation pivots on that final
     /// point.
     /// </summary>
-    public SvgText TextV2(string content,PointF pt,eHorAlign horalign =eHorAlign.Left,eVerAlign veraling=eVerAlign.Bottom,float rotation_deg=0,float vergap=0,float sizemul=1,bool needbox=false)
+    public SvgText TextV2(string content,PointF pt,eHorAlign horalign =eHorAlign.Left,eVerAlign veralign=eVerAlign.Bottom,float rotation_deg=0,float vergap=0,float sizemul=1,bool needbox=false)
     {
       if (dummyFont == null)
       {
@@ -1250,7 +1249,7 @@ namespace SVGCREA
       }
       var worksize= dummyG.MeasureString(content,dummyFont, 1000, StringFormat.GenericTypographic);
       worksize.Width *= sizemul;
-      float desentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels) * sizemul;
+      float descentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels) * sizemul;
 
 
       
@@ -1259,7 +1258,6 @@ namespace SVGCREA
       txt.FontFamily = dummyFont.FontFamily.GetName(0);
       txt.FontSize = dummyFont.Size * sizemul;
       Xform(ref pt);
-      bool noxf = false;
 
       txt.Text = content;
       var p1 = new Vector(pt.X, pt.Y);
@@ -1272,13 +1270,13 @@ namespace SVGCREA
       {
         p2.X -= worksize.Width;
       }
-      if (veraling == eVerAlign.Cen)
+      if (veralign == eVerAlign.Cen)
       {
-        p2.Y += desentPixelsCurrentscale / 2;
+        p2.Y += descentPixelsCurrentscale / 2;
       }
-      else if (veraling == eVerAlign.Top)
+      else if (veralign == eVerAlign.Top)
       {
-        p2.Y += desentPixelsCurrentscale;
+        p2.Y += descentPixelsCurrentscale;
       }
       txt.X = new SvgUnitCollection { new SvgUnit(p1.X + p2.X  ) };
       txt.Y = new SvgUnitCollection { new SvgUnit(p1.Y + p2.Y  ) };
@@ -1309,7 +1307,7 @@ namespace SVGCREA
     /// left/bottom, 1 mid/centre and 2 right/top. The offsets come from the unscaled font, even
     /// though the drawn size is multiplied by sizemul.
     /// </summary>
-    public SvgText Labelit(string content, PointF pt, int horalign=0, int veraling=0,float sizemul=0.1f)
+    public SvgText Labelit(string content, PointF pt, int horalign=0, int veralign=0,float sizemul=0.1f)
     {
       if (dummyFont == null)
       {
@@ -1317,7 +1315,7 @@ namespace SVGCREA
         return new SvgText();
       }
       var worksize = dummyG.MeasureString(content, dummyFont, 1000, StringFormat.GenericTypographic);
-      float desentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels);
+      float descentPixelsCurrentscale = (dummyFont.Size - finfo.DescentPixels);
 
 
 
@@ -1325,7 +1323,6 @@ namespace SVGCREA
       SvgText txt = new SvgText();
       txt.FontFamily = dummyFont.FontFamily.GetName(0);
       txt.FontSize = dummyFont.Size * sizemul;
-      bool noxf = false;
 
       txt.Text = content;
       var p1 = new Vector(pt.X , pt.Y );
@@ -1338,13 +1335,13 @@ namespace SVGCREA
       {
         p2.X -= worksize.Width;
       }
-      if (veraling == 1)
+      if (veralign == 1)
       {
-        p2.Y += desentPixelsCurrentscale / 2;
+        p2.Y += descentPixelsCurrentscale / 2;
       }
-      else if (veraling == 2)
+      else if (veralign == 2)
       {
-        p2.Y += desentPixelsCurrentscale;
+        p2.Y += descentPixelsCurrentscale;
       }
 
       p1 = p1 + p2;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using XMLExt;
 namespace SVGCREA
 {
-  public static class EXI
+  public static class SvgDocumentExt
   {
     /// <summary>
     /// The view box is a value taken, changed and assigned back, so only its width and height

@@ -29,9 +29,9 @@ namespace XMLExt
     }
     public static void WriteString (this XmlDocument doc, XmlNode node, string attname, string attvalue)
     {
-      XmlAttribute doca = doc.CreateAttribute (attname);
-      doca.Value =attvalue;
-      node.Attributes.Append (doca);
+      XmlAttribute attr = doc.CreateAttribute (attname);
+      attr.Value =attvalue;
+      node.Attributes.Append (attr);
     }
     /// <summary>
     /// FindNode is called with create set, so a missing classname element is appended to the
@@ -98,8 +98,8 @@ namespace XMLExt
       XmlNode node = doc.FindNode (arrayname, null);
       for (int i = 0; i < values.Length; i++)
       {
-        string vvi = string.Format ("v{0}", i);
-        doc.WriteString (node, vvi, values[i].ToString ());
+        string valueAttrib = string.Format ("v{0}", i);
+        doc.WriteString (node, valueAttrib, values[i].ToString ());
       }
       // Values of an earlier, longer array are removed.
       for (int i = values.Length; node.Attributes[string.Format ("v{0}", i)] != null; i++)
@@ -246,9 +246,9 @@ namespace XMLExt
       if (nod == null) return 0;
       for (int i = 0; i < 100; i++)
       {
-        string vvi = string.Format ("v{0:d}", i);
+        string valueAttrib = string.Format ("v{0:d}", i);
         {
-          XmlAttribute att = nod.Attributes[vvi];
+          XmlAttribute att = nod.Attributes[valueAttrib];
           if (att == null)
             return i;
         }
@@ -277,11 +277,11 @@ namespace XMLExt
     {
       if (nod == null) return 0.0;
 
-      string vvi = nod.nthStr (index);
-      if (vvi == null)
+      string text = nod.nthStr (index);
+      if (text == null)
         return 0.0;
       double dd;
-      if (!double.TryParse (vvi, out dd))
+      if (!double.TryParse (text, out dd))
         return 0.0;
       return dd;
     }
@@ -325,8 +325,8 @@ namespace XMLExt
       int cnt = 0;
       foreach (double dbl in dli)
       {
-        string vvi = string.Format ("v{0}", cnt++);
-        XmlAttribute att = doc.CreateAttribute (vvi);
+        string valueAttrib = string.Format ("v{0}", cnt++);
+        XmlAttribute att = doc.CreateAttribute (valueAttrib);
         att.Value = dbl.ToString ();
         node.Attributes.Append (att);
       }
@@ -422,9 +422,9 @@ namespace XMLExt
     }
     public static XmlNode AddAttrib (this XmlNode nod, string attribname, string attvalue)
     {
-      XmlAttribute objva = nod.OwnerDocument.CreateAttribute (attribname);
-      objva.Value = attvalue;
-      nod.Attributes.Append (objva);
+      XmlAttribute attr = nod.OwnerDocument.CreateAttribute (attribname);
+      attr.Value = attvalue;
+      nod.Attributes.Append (attr);
       return nod;
     }
     /// <summary>
@@ -435,14 +435,14 @@ namespace XMLExt
     {
       XmlNode curr = doc;
       XmlNode chi = null;
-      string grril = xmlroot;
+      string rest = xmlroot;
       int count = 0;
       while (true)
       {
-        chi = curr.GetChild (ref grril);
+        chi = curr.GetChild (ref rest);
         if (chi == curr && count != 0) break;
         if (chi == null) break;
-        if (grril == null) break;
+        if (rest == null) break;
         count++;
         curr = chi;
       }
