@@ -76,12 +76,12 @@ namespace Geometry
         public static Bounds2D Union(List<Bounds2D> boundSet)
         {
             Bounds2D bbox = new Bounds2D();
-            foreach (Bounds2D preForm in boundSet)
+            foreach (Bounds2D bounds in boundSet)
             {
-                if (preForm.Xmin < bbox.Xmin) bbox.Xmin = preForm.Xmin;
-                if (preForm.Xmax > bbox.Xmax) bbox.Xmax = preForm.Xmax;
-                if (preForm.Ymin < bbox.Ymin) bbox.Ymin = preForm.Ymin;
-                if (preForm.Ymax > bbox.Ymax) bbox.Ymax = preForm.Ymax;
+                if (bounds.Xmin < bbox.Xmin) bbox.Xmin = bounds.Xmin;
+                if (bounds.Xmax > bbox.Xmax) bbox.Xmax = bounds.Xmax;
+                if (bounds.Ymin < bbox.Ymin) bbox.Ymin = bounds.Ymin;
+                if (bounds.Ymax > bbox.Ymax) bbox.Ymax = bounds.Ymax;
             }
             return bbox;
         }
@@ -215,14 +215,14 @@ namespace Geometry
         public static Bounds3D Union(List<Bounds3D> boundSet)
         {
             Bounds3D bbox = new Bounds3D();
-            foreach (Bounds3D preForm in boundSet)
+            foreach (Bounds3D bounds in boundSet)
             {
-                if (preForm.Xmin < bbox.Xmin) bbox.Xmin = preForm.Xmin;
-                if (preForm.Xmax > bbox.Xmax) bbox.Xmax = preForm.Xmax;
-                if (preForm.Ymin < bbox.Ymin) bbox.Ymin = preForm.Ymin;
-                if (preForm.Ymax > bbox.Ymax) bbox.Ymax = preForm.Ymax;
-                if (preForm.Zmin < bbox.Zmin) bbox.Zmin = preForm.Zmin;
-                if (preForm.Zmax > bbox.Zmax) bbox.Zmax = preForm.Zmax;
+                if (bounds.Xmin < bbox.Xmin) bbox.Xmin = bounds.Xmin;
+                if (bounds.Xmax > bbox.Xmax) bbox.Xmax = bounds.Xmax;
+                if (bounds.Ymin < bbox.Ymin) bbox.Ymin = bounds.Ymin;
+                if (bounds.Ymax > bbox.Ymax) bbox.Ymax = bounds.Ymax;
+                if (bounds.Zmin < bbox.Zmin) bbox.Zmin = bounds.Zmin;
+                if (bounds.Zmax > bbox.Zmax) bbox.Zmax = bounds.Zmax;
             }
             return bbox;
         }
