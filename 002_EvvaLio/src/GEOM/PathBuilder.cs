@@ -54,24 +54,24 @@ namespace GEOM
                 for (int i = 0; i < pth.Count - 2; i++)
                     {
 
-                    Vector fibeg = pth[i];
+                    Vector before = pth[i];
 
-                    Vector fi = pth[i + 1];
+                    Vector corner = pth[i + 1];
 
-                    Vector fien = pth[i + 2];
-                    Vector v1 = (fi - fibeg).normal().perpVector() * offsetdist;
-                    Vector v2 = (fien - fi).normal().perpVector() * offsetdist;
-                    if (i == 0) ret.Add(fibeg + v1);  // add the first pt
+                    Vector after = pth[i + 2];
+                    Vector v1 = (corner - before).normal().perpVector() * offsetdist;
+                    Vector v2 = (after - corner).normal().perpVector() * offsetdist;
+                    if (i == 0) ret.Add(before + v1);  // add the first pt
                     Vector ps;
                     // The lines through the shifted segments are intersected, also where they meet
                     // beyond the segments' ends on the outer side of the corner. Only parallel
                     // segments fall back to the middle point shifted by the incoming normal.
-                    bool betw = Vector.inters(fibeg + v1, fi + v1, fi + v2, fien + v2, out ps);
-                    if (betw) ret.Add(ps);
-                    else ret.Add(fi + v1);
+                    bool meets = Vector.inters(before + v1, corner + v1, corner + v2, after + v2, out ps);
+                    if (meets) ret.Add(ps);
+                    else ret.Add(corner + v1);
                     // The last pass is i == Count-3, so the end point is added exactly once, after
                     // the final corner.
-                    if (i == pth.Count - 3) ret.Add(fien + v2);   // add the last pt
+                    if (i == pth.Count - 3) ret.Add(after + v2);   // add the last pt
                     }
                 return ret;
                 }

@@ -379,17 +379,17 @@ namespace XMLExt
     /// <summary>
     /// Every element on the path needs an id attribute.
     /// </summary>
-    public static string GetPathSub (this XmlElement uele)
+    public static string GetPathSub (this XmlElement element)
     {
-      return uele.Name + "=" + uele.Attributes["id"].Value;
+      return element.Name + "=" + element.Attributes["id"].Value;
     }
     /// <summary>
     /// Builds "Na!root=1.child=2..." where the prefix is the first two letters of the element's own
     /// name; NodeFromTreeNode strips those three characters again.
     /// </summary>
-    public static string GetPath (this XmlElement uele)
+    public static string GetPath (this XmlElement element)
     {
-      XmlElement curr = uele;
+      XmlElement curr = element;
       string ret = curr.GetPathSub ();
       while (true)
       {
@@ -399,7 +399,7 @@ namespace XMLExt
         ret = curr.GetPathSub () + "." + ret;
       }
       // Name needs at least two characters.
-      ret = uele.Name.Substring (0, 2) + "!" + ret;
+      ret = element.Name.Substring (0, 2) + "!" + ret;
 
       return ret;
     }
